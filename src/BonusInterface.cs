@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface BonusInterface
+{
+    // is finish
+    bool Update(float bonusValue, bool isWin);
+}

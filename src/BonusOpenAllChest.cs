@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class BonusOpenAllChest : BonusInterface{
+	private int defaultValue;
+	
+	public BonusOpenAllChest(int defaultValue){
+		this.defaultValue = defaultValue;
+	}
+
+	public bool Update(float bonusValue, bool isWin){
+		if(!isWin) return false;
+		
+		if(bonusValue >= defaultValue){
+			return true;	
+		}
+		else{
+			return false;
+		}
+	}
+}

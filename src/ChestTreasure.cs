@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum ChestTreasure
+{
+    Bullets, Health, Gold, Super, GoldenSnail, Jewel, None
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+[RequireComponent(typeof(GUITexture))]
+public class DurationBarTypeSwitcher : MonoBehaviour
+{
+	public Texture2D[] typeTexture;
+
+	void Start()
+	{
+		guiTexture.pixelInset = new Rect(guiTexture.pixelInset.x * Screen.width / 800, guiTexture.pixelInset.y * Screen.height / 480, guiTexture.pixelInset.width * Screen.width / 800, guiTexture.pixelInset.height * Screen.height/ 480);
+	}
+
+	public void ChangeType(int type)
+	{
+		guiTexture.texture = typeTexture[type];
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum MeleeType
+{
+    Slash,
+    Princk,
+    Hammer,
+    Pan,
+    SlashDouble
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum ShopItemType
+{
+    Character, Gun, Melee
+}
+
+public enum ShopItemState
+{
+    Lock, Equip, Unequip
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UIGunWeapon : MonoBehaviour
+{
+    public AnimationClip idleAnimation;
+    public bool isDouble;
+    public bool isShotGun;
+}
