@@ -848,7 +848,7 @@ public abstract class AITemplate : MonoBehaviour
 				
 				treasureParticle = null;
 			}
-			if (treasure == ChestTreasure.Item) {
+			if (treasure == ChestTreasure.Bullets) {
 				GameController.GetInstance().SpawnItem(1, aiTransform.position, true);
 			}
 			else if (treasure == ChestTreasure.Health) {

@@ -96,7 +96,7 @@ public class AnimationController : MonoBehaviour
 				 }
 				 
 				 // ソードかスラッシュの場合
-				 if (pc.meleeType == MeleeType.Sword ||
+				 if (pc.meleeType == MeleeType.Slash ||
 				 	pc.meleeType == MeleeType.SlashDouble)
 				 {
 				 	animation[meleeRunAnimationName].enabled = false;
@@ -196,7 +196,7 @@ public class AnimationController : MonoBehaviour
 			animation[gunRunAnimationName].layer = 6;
 			animation[idleAnimationName].layer = 6;
 		}
-		else if (melee.type == MeleeType.Sword ||
+		else if (melee.type == MeleeType.Slash ||
 		         melee.type == MeleeType.SlashDouble)
 		{
 			// アニメーションが無限になっていない場合
@@ -376,7 +376,7 @@ public class AnimationController : MonoBehaviour
 			for(int i = 0; i < meleeAttackAnimationNames.Length; ++i)
 			{
 				// 3回目のソードだった場合
-				if(i == 2 && this.melee.type == MeleeType.Sword)
+				if(i == 2 && this.melee.type == MeleeType.Slash)
 				{
 					// 鞘の攻撃アニメの設定
 					this.animation[meleeAttackAnimationNames[i]].speed = 1.7f * melee.animationTimes;
@@ -421,7 +421,7 @@ public class AnimationController : MonoBehaviour
 			animation[superAnimationName].speed = 0.8f;
 		
 		// 武器がソードかパンかスラッシュかチェック
-		if (melee.type == MeleeType.Sword    ||
+		if (melee.type == MeleeType.Slash    ||
 		    melee.type == MeleeType.Pan		 ||
 			melee.type == MeleeType.SlashDouble)
 		{

@@ -31,7 +31,7 @@ public class Duration : Health {
 			enabled = true;
 		if(health <= 0) {
 			health = 0;
-			if(type == DurationType.Weapon) {
+			if(type == DurationType.Gun) {
 				pc.OnLockMelee();
 				if(!GlobalManager.tutorialList[2]) {
 					GameController.GetInstance().StartTutorial(2);
@@ -48,7 +48,7 @@ public class Duration : Health {
 		
 		if(!dead && type == DurationType.NPC) {
 			controller.BeAttacked();
-			if(!GlobalManager.tutorialList[3] && GameController.GetInstance().getStageType == StageType.defence) {
+			if(!GlobalManager.tutorialList[3] && GameController.GetInstance().getStageType == StageType.defense) {
 				GameController.GetInstance().StartTutorial(3);
 			} else if(!GlobalManager.tutorialList[7] && GameController.GetInstance().getStageType == StageType.convoy) {
 				GameController.GetInstance().StartTutorial(7);

@@ -6,7 +6,8 @@ public class GameButtonController : ButtonControll {
 		None = 0,
 		Pause = 1,
 		Switch = 2,
-		Super = 4	
+		Super = 4,
+		All = 7
 	}
 	
 	PlayerController pc;

@@ -2,18 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public enum EnemyType : int
-{
-	aubergine,
-	tomato,
-	tomato_paste,
-	sausage,
-	butter,
-	lemon,
-	blurberry,
-	averocado
-}
-
 public class GameController : MonoBehaviour {
 	private static GameController instance;					// A Singleton to implement cross reference.
 	

@@ -34,7 +34,7 @@ public class NPCHealth : Health {
 		
 		if(!dead) {
 			controller.BeAttacked();
-			if(!GlobalManager.tutorialList[3] && GameController.GetInstance().getStageType == StageType.defence) {
+			if(!GlobalManager.tutorialList[3] && GameController.GetInstance().getStageType == StageType.defense) {
 				GameController.GetInstance().StartTutorial(3);
 			} else if(!GlobalManager.tutorialList[7] && GameController.GetInstance().getStageType == StageType.convoy) {
 				GameController.GetInstance().StartTutorial(7);

@@ -369,7 +369,7 @@ public class PauseOptionsButtonController : ButtonControll
 		buttonBehaviour (position, phase, buttons [3].buttonGUITexture, seSliderBarTouchDownMethod, seSliderBarTouchDragInMethod, seSliderBarTouchDragOutMethod, seSliderBarTouchUpMethod);
 		buttonBehaviour (position, phase, buttons [6].buttonGUITexture, helpTouchDownMethod, helpTouchDragInMethod, helpTouchDragOutMethod, helpTouchUpMethod);
 		
-		if (phase == TouchPhase.Ended) {
+		if (phase == 3) {
 			isLockSESliderBar = isLockMusicSliderBar = false;
 		}
 	}

@@ -686,7 +686,7 @@ public class PrepareButtonController : ButtonControll {
 		
 		#endregion
 		
-		if( phase == TouchPhase.Ended )
+		if( phase == 3 )
 		{
 			isLockPlayer = false;
 		}
