@@ -56,8 +56,10 @@ namespace UnityEngine
 			return Engine.RequestLoad(name);
 		}
 
+		// Like the engine, quitting writes the PlayerPrefs to disk.
 		public static void Quit()
 		{
+			PlayerPrefs.Save();
 			quitCalled = true;
 			Engine.Raise("Quit");
 		}
