@@ -41,7 +41,8 @@ internal sealed class MenuScene
 	private int cells;
 
 	/// <summary>
-	/// Registers the scene for Application.LoadLevel("newUI") and loads it (a frame).
+	/// Registers the scene for Application.LoadLevel("newUI") and loads it (a frame); each later
+	/// load of "newUI" builds it again into the same fields.
 	/// </summary>
 	public static MenuScene Load()
 	{
@@ -64,6 +65,9 @@ internal sealed class MenuScene
 
 	private void Build()
 	{
+		// A scene loaded again (coming back from a stage) is laid out afresh on the screen.
+		made.Clear();
+		cells = 0;
 		GameObject root = Obj(null, "UIController");
 		Add<GUITexture>(root);
 		ui = Add<UIController>(root);
