@@ -50,6 +50,7 @@ public class GameSceneTests : GameTest
 	{
 		GameScene scene = GameScene.Load(1);
 		scene.Play();
+		float start = Time.time;
 		Assert.Equal("01:00", scene.game.timeToShow.text);
 
 		// Round one: birth lights at the refresh positions round the player (+-30, 0, +-20), then the enemies.
@@ -68,9 +69,8 @@ public class GameSceneTests : GameTest
 		Assert.Contains(scene.Enemies(), e => (e.transform.position - scene.player.transform.position).magnitude < 4);
 
 		GameScene.Fire(true);
-		float start = Time.time;
 		Assert.True(GameScene.RunUntil(() => scene.player.isMissionWin, 60));
-		Assert.InRange(Time.time - start, 45, 50);
+		Assert.InRange(Time.time - start, 61, 61.2f);
 		Assert.Equal("00:00", scene.game.timeToShow.text);
 		Assert.True(scene.game.isWin);
 		Assert.False(scene.player.isDead);
