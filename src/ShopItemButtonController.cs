@@ -779,14 +779,17 @@ public class ShopItemButtonController : ButtonControll
 			_level = 0;
 			if (type == ShopItemType.Character)
 			{
+				GlobalManager.characterLevel[itemIndex] = _level;
 				ArrayPrefs.SetInt("_CHARACTER_LEVEL", itemIndex, _level);
 			}
 			else if (type == ShopItemType.Gun)
 			{
+				GlobalManager.gunLevel[itemIndex] = _level;
 				ArrayPrefs.SetInt("_GUN_LEVEL", itemIndex, _level);
 			}
 			else if (type == ShopItemType.Melee)
 			{
+				GlobalManager.meleeLevel[itemIndex] = _level;
 				ArrayPrefs.SetInt("_MELEE_LEVEL", itemIndex, _level);
 			}
 			shopItemLevelController.SetLevel(_level);
