@@ -404,11 +404,12 @@ namespace UnityEngine
 			ActiveChanged(go);
 		}
 
-		// Every flag of the subtree is set before any callback runs.
+		// Every flag of the subtree is set before any callback runs; the callbacks run children
+		// first, then their parent (a menu's OnEnable comes after its parts' own).
 		internal static void SetActiveRecursively(GameObject root, bool value)
 		{
 			List<GameObject> changed = new List<GameObject>();
-			foreach (GameObject go in Tree(root))
+			foreach (GameObject go in Tree(root, true))
 			{
 				if (go.activeSelf != value)
 				{
@@ -438,19 +439,22 @@ namespace UnityEngine
 			}
 		}
 
-		// The object and its descendants, parents first.
-		internal static List<GameObject> Tree(GameObject root)
+		// The object and its descendants, parents first (or children first).
+		internal static List<GameObject> Tree(GameObject root, bool childrenFirst = false)
 		{
 			List<GameObject> list = new List<GameObject>();
-			AddTree(root, list);
+			AddTree(root, list, childrenFirst);
 			return list;
 		}
 
-		private static void AddTree(GameObject go, List<GameObject> list)
+		private static void AddTree(GameObject go, List<GameObject> list, bool childrenFirst)
 		{
-			list.Add(go);
+			if (!childrenFirst)
+				list.Add(go);
 			foreach (Transform child in go.transformComponent.children)
-				AddTree(child.gameObject, list);
+				AddTree(child.gameObject, list, childrenFirst);
+			if (childrenFirst)
+				list.Add(go);
 		}
 
 		// ---- Destroy ----
