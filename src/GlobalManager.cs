@@ -403,8 +403,8 @@ public static class GlobalManager
         jewel = PlayerPrefs.GetInt(JEWEL_TAG, 99999);
         if (jewel < 0)
             jewel = 0;
-        else if (jewel > 99999)
-            jewel = 99999;
+        else if (jewel > MAX_JEWEL)
+            jewel = MAX_JEWEL;
         isAdFree = PlayerPrefs.GetInt(AD_FREE_TAG, 0) == 1 ? true : false;
 
 
