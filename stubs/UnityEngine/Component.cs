@@ -108,6 +108,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool started;
+		internal int enabledPass;
 		internal bool callsFound;
 		internal Action updateCall;
 		internal Action fixedUpdateCall;

@@ -29,6 +29,7 @@ namespace UnityEngine
 		internal static List<Camera> cameras = new List<Camera>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		internal static int frameCount;
+		private static int pass;   // the update pass running; like the engine, a pass skips what is enabled during it
 		private static List<GameObject> prefabs = new List<GameObject>();
 
 		private static List<Object> pendingDestroy = new List<Object>();
@@ -169,6 +170,7 @@ namespace UnityEngine
 				fixedTimeLeft -= Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
 				int count = behaviours.Count;
+				pass++;
 				for (int i = 0; i < count; i++)
 				{
 					MonoBehaviour b = behaviours[i];
@@ -180,6 +182,7 @@ namespace UnityEngine
 			Time.deltaTime = frameDelta;
 
 			int updates = behaviours.Count;
+			pass++;
 			for (int i = 0; i < updates; i++)
 			{
 				MonoBehaviour b = behaviours[i];
@@ -208,6 +211,7 @@ namespace UnityEngine
 			}
 
 			int lates = behaviours.Count;
+			pass++;
 			for (int i = 0; i < lates; i++)
 			{
 				MonoBehaviour b = behaviours[i];
@@ -252,7 +256,7 @@ namespace UnityEngine
 
 		private static bool Runs(MonoBehaviour b)
 		{
-			return b.started && b.enableCalled && !b.destroyed;
+			return b.started && b.enableCalled && !b.destroyed && b.enabledPass != pass;
 		}
 
 		private static void Compact()
@@ -383,7 +387,10 @@ namespace UnityEngine
 			c.enableCalled = true;
 			c.EngineEnable();
 			if (c is MonoBehaviour)
+			{
+				((MonoBehaviour)c).enabledPass = pass;
 				Call((MonoBehaviour)c, "OnEnable", null);
+			}
 		}
 
 		internal static void Deactivate(Component c)
