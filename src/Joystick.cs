@@ -40,13 +40,12 @@ public class Joystick : MonoBehaviour
 	public void ChangeToLockButton()
 	{
 		lockButton = true;
-		OnResume();
+		position = Vector2.zero;
 	}
 
 	public void ChangeToUnlockButton()
 	{
 		lockButton = false;
-		OnResume();
 	}
 
 	/// <summary>
