@@ -91,7 +91,7 @@ public class GameButtonController : ButtonControll {
 	
 	void switchTouchUp(){
 		
-		ResetDark(buttons[2]);	
+		ResetDark(buttons[1]);	
 	}
 	
 	void superTouchDown(){
