@@ -97,10 +97,14 @@ namespace UnityEngine
 			set { enabledFlag = value; }
 		}
 
-		// Enabled on an active object.
+		// Enabled on an active object whose position is in the main camera's view.
 		public bool isVisible
 		{
-			get { return enabledFlag && !destroyed && gameObject.activeSelf; }
+			get
+			{
+				Vector3 v = Camera.main ? Camera.main.WorldToViewportPoint(transform.position) : Vector3.zero;
+				return enabledFlag && !destroyed && gameObject.activeSelf && v.z > 0 && v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1;
+			}
 		}
 
 		public Material sharedMaterial
