@@ -154,7 +154,7 @@ public class EndlessFinishButtonController : ButtonControll
 
 		curWaveText.text = GameController.GetInstance().getEndlessWave.ToString();
 
-		GlobalManager.ChangeMoney(GameController.GetInstance().getLastWaveScore - money);
+		GlobalManager.ChangeMoney(money - GameController.GetInstance().getLastWaveScore);
 
         Platform.ShowFeatureView(2);
 		GlobalManager.finishTimes++;

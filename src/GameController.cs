@@ -2097,7 +2097,7 @@ public class GameController : MonoBehaviour {
 		RoundEnemy re = stageInfo.rounds[round];
 		
 		for(int i = 0; i < re.amount.Count; i ++) {
-			if(re.freshPosIndex == 3 && stageInfo.refreshPos.Count == 4) {
+			if(re.freshPosIndex == 3 && stageInfo.refreshPos.Count == 5) {
 				refreshPosEnemy[re.freshPosIndex][i] += re.amount[i] / 2;
 				refreshPosEnemy[re.freshPosIndex + 1][i] += re.amount[i] - re.amount[i] / 2;
 			}else if(re.freshPosIndex >= stageInfo.refreshPos.Count) {
