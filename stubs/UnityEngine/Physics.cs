@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: plain physics. Colliders are boxes, spheres and capsules placed
-// by their transform; rigidbodies move by their velocity and forces with no collision response;
-// triggers report OnTriggerEnter when they start to overlap another collider.
+// by their transform; rigidbodies move by their velocity and forces, stopped only by static
+// colliders; triggers report OnTriggerEnter when they start to overlap another collider.
 using System;
 using System.Collections.Generic;
 
@@ -490,7 +490,7 @@ namespace UnityEngine
 
 			Transform t = transform;
 			if (v.sqrMagnitude > 0f)
-				t.position += v * dt;
+				t.position += Physics.Unblocked(this, v * dt);
 			if (w.sqrMagnitude > 0f)
 				t.rotation = Quaternion.AngleAxis(w.magnitude * dt * Mathf.Rad2Deg, w) * t.rotation;
 		}
@@ -568,6 +568,28 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			touching.Clear();
+		}
+
+		// The body's move less its x or z part where that would take one of its colliders into a
+		// static one (non-trigger, no rigidbody) it was not in: walls stop bodies, which slide along.
+		internal static Vector3 Unblocked(Rigidbody body, Vector3 move)
+		{
+			foreach (Collider own in Engine.colliders)
+			{
+				if (!own.Usable || own.isTrigger || own.attachedRigidbody != body)
+					continue;
+				Bounds b = own.bounds;
+				foreach (Collider wall in Engine.colliders)
+				{
+					if (!wall.Usable || wall.isTrigger || (object)wall.attachedRigidbody != null || wall.bounds.Intersects(b))
+						continue;
+					if (wall.bounds.Intersects(new Bounds(b.center + new Vector3(move.x, 0f, 0f), b.size)))
+						move.x = 0f;
+					if (wall.bounds.Intersects(new Bounds(b.center + new Vector3(move.x, 0f, move.z), b.size)))
+						move.z = 0f;
+				}
+			}
+			return move;
 		}
 
 		// One physics step: move the bodies, then the triggers.
