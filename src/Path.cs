@@ -73,8 +73,9 @@ public class Path {
 		state = PathState.Created;
 		_pathCompleteState = PathCompleteState.NotCalculated;
 		currentNode = null;
-		HeapClear();
-		// Clears the flags only on the nodes in closeList, the cells this search closed.
+		// Clears the flags on the nodes still open in the heap and on those this search closed.
+		while (!HeapEmpty())
+			PopNode().open = false;
 		for (int i=0; i<closeList.Count; i++) {
 			closeList[i].open = closeList[i].close = false;
 		}
@@ -183,18 +184,18 @@ public class Path {
 						}
 					}
 				}
-				// The clock is read only after more than 500 nodes. If time is left the count
-				// restarts, and more than 5000 searched nodes end the search as an error.
-				if (counter > 500) {
-					if (System.DateTime.UtcNow.Ticks >= targetTick) {
-						return;
-					}
-					else {
-						counter = 0;
-						if (searchedNodes > 5000) {
-							_pathCompleteState = PathCompleteState.Error;
-							break;
-						}
+			}
+			// The clock is read only after more than 500 nodes, between nodes. If time is left the
+			// count restarts, and more than 5000 searched nodes end the search as an error.
+			if (counter > 500) {
+				if (System.DateTime.UtcNow.Ticks >= targetTick) {
+					return;
+				}
+				else {
+					counter = 0;
+					if (searchedNodes > 5000) {
+						_pathCompleteState = PathCompleteState.Error;
+						break;
 					}
 				}
 			}
