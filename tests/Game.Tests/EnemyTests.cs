@@ -68,17 +68,17 @@ public class EnemyTests : GameTest
 	[Fact]
 	public void InAConvoyStageAnEnemyGoesForTheChefWhileThePlayerIsFarAway()
 	{
-		scene = GameScene.Load(3, maxEnemies: 0);   // Stage004: the chef sets off from (-40, 0, -10) along z = -10
+		scene = GameScene.Load(3, maxEnemies: 0);   // Stage004: the chef at (-40, 0, -10)
 		scene.Play();
-		NPCHealth chef = (NPCHealth)Object.FindObjectOfType(typeof(NPCHealth));
-		scene.player.transform.position = new Vector3(40, 0, 40);
-		AITemplate candy = Spawn(EnemyType.candy1, -25, -8);
-		float health = chef.getHealth;
-		Assert.True(GameScene.RunUntil(() => chef.getHealth < health, 10));
+		NPCController chef = (NPCController)Object.FindObjectOfType(typeof(NPCController));
+		chef.walkingSpeed = 0;   // it waits for the player
+		scene.player.transform.position = new Vector3(-40, 0, -22);
+		AITemplate candy = Spawn(EnemyType.candy1, -34, -10);
+		Assert.True(GameScene.RunUntil(() => chef.health.getHealth < 300, 10));
 		Assert.Equal(120, Health);
 
 		// The player comes within 7 of it: it turns on the player.
-		scene.player.transform.position = candy.transform.position + candy.transform.forward * 2;
+		scene.player.transform.position = candy.transform.position - Vector3.forward * 3;
 		Assert.True(GameScene.RunUntil(() => Health < 120, 10));
 	}
 
@@ -127,7 +127,8 @@ public class EnemyTests : GameTest
 	{
 		AITemplate burger = Spawn(EnemyType.hamburger, 6);
 		Transform camera = scene.cameraFollow.transform;
-		burger.hasDashAttack = false;   // one move at a time
+		burger.hasDashAttack = false;   // one move at a time,
+		burger.attackRange = 0;   // and no bites between them
 		Assert.True(GameScene.RunUntil(() => burger.animation.IsPlaying("special_attack"), 30));
 		Assert.True(burger.isInvincible);
 		float health = Health;
@@ -139,7 +140,8 @@ public class EnemyTests : GameTest
 		// The charge: it gets ready, then rushes on, hitting the player once.
 		burger.hasDashAttack = true;
 		burger.hasSpecialAttack = false;
-		Assert.True(GameScene.RunUntil(() => burger.animation.IsPlaying("prepare"), 40));
+		burger.attackRange = 3;
+		Assert.True(GameScene.RunUntil(() => burger.animation.IsPlaying("prepare"), 30));
 		Assert.True(GameScene.RunUntil(() => burger.animation.IsPlaying("dash_attack"), 2));
 		health = Health;
 		Vector3 from = burger.transform.position;
