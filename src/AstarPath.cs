@@ -50,7 +50,7 @@ public class AstarPath : MonoBehaviour {
 		}
 		if (path.pathState==PathState.Processing)
 		{
-			long tickNow = (long)(System.DateTime.UtcNow.Ticks + Time.deltaTime*100);
+			long tickNow = System.DateTime.UtcNow.Ticks + (long)(Time.deltaTime*100);
 			path.CalculateStep(tickNow);
 		}
 		if (path.pathState==PathState.Returned)

@@ -110,6 +110,23 @@ public class PathFindingTests : GameTest
 	}
 
 	[Fact]
+	public void ASearchRoundAWallOfMoreThan5000NodesGoesOnFrameByFrameAndFindsTheWay()
+	{
+		// A cup 81 wide and 91 deep round the start, open at the bottom; the goal is above its top,
+		// so the search fills the cup's 7000 cells before it goes out below. The budget of a frame
+		// is a few ticks: the search stops after 500 nodes each frame, never reaching the 5000
+		// nodes that end a search with time left.
+		BuildGrid(121, 121, (x, z) => (x == 20 || x == 100) && z >= 10 && z <= 100 || z == 100 && x >= 20 && x <= 100);
+		PathCompleteState state = PathCompleteState.NotCalculated;
+		astar.AddQeust(At(0, -40), At(0, 50), p => state = p.completeState, 0);
+		int frames = 0;
+		for (; state == PathCompleteState.NotCalculated && frames < 100; frames++)
+			Engine.Frame();
+		Assert.Equal(PathCompleteState.Complete, state);
+		Assert.True(frames > 10);
+	}
+
+	[Fact]
 	public void AStartOnABlockedCellMovesBackToTheNearestFreeOneAndABlockedGoalGetsAPartialWay()
 	{
 		// A round table of radius 5 at the origin.
