@@ -57,6 +57,16 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>
+	/// The calls that reach the Android side from now on, as the stand-in reports them.
+	/// </summary>
+	protected static List<string> AndroidCalls()
+	{
+		List<string> calls = new List<string>();
+		Engine.Report += line => { if (line.StartsWith("Android ")) calls.Add(line.Substring(8)); };
+		return calls;
+	}
+
+	/// <summary>
 	/// A script that threw during the test fails it, as the engine would have logged the error.
 	/// </summary>
 	public void Dispose()

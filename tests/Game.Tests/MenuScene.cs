@@ -54,12 +54,13 @@ internal sealed class MenuScene
 	}
 
 	/// <summary>
-	/// Loads the scene and waits out the title and the main menu's slide: the main menu takes input.
+	/// Loads the scene and waits out the title and the main menu's slide (on Android after the fake
+	/// loading): the main menu takes input.
 	/// </summary>
 	public static MenuScene Enter()
 	{
 		MenuScene scene = Load();
-		Engine.Run(3f);
+		Engine.Run(3f + Platform.fakeLoadingTimeLeft);
 		return scene;
 	}
 

@@ -150,12 +150,18 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void MoreGamesAndRateOnAndroidReachTheBridgeWhichAnswersNothing()
+	public void OnAndroidTheMenuWaitsOutTheFakeLoadingAndMoreGamesAndRateReachTheBridge()
 	{
 		Application.platform = RuntimePlatform.Android;
-		MenuScene scene = MenuScene.Enter();
-		Assert.NotNull(Platform.jc);
-		Assert.Null(Platform.currentActivity);
+		System.Collections.Generic.List<string> calls = AndroidCalls();
+		MenuScene scene = MenuScene.Load();
+		Engine.Run(4.9f);
+		Assert.False(scene.main.gameObject.active);
+		Assert.DoesNotContain("internalHideFakeLoading", calls);
+		Engine.Run(3f);
+		Assert.Contains("internalHideFakeLoading", calls);
+		Assert.True(scene.main.enabled);
+		calls.Clear();
 		foreach (int button in new[] { 2, 5 })
 		{
 			scene.ui.buttonSound.Stop();
@@ -168,6 +174,8 @@ public class MenuTests : GameTest
 		Assert.True(scene.ui.buttonSound.isPlaying && scene.quit.gameObject.active);
 		Assert.False(Application.quitCalled);
 		Assert.Empty(Application.openedURLs);
+		Assert.Equal(new[] { "internalMoreGames", "internalDirectToMarket", "internalIsFullScreenSmallReady",
+			"internalIsFullScreenSmallReady", "internalMoreGames" }, calls);
 	}
 
 	[Fact]

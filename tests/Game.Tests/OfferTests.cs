@@ -144,10 +144,11 @@ public class OfferTests : GameTest
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
-	public void OffAndOnAndroidTheAdAndRateCallsReachNoJavaAndTheMenusGoOn(bool android)
+	public void OffAndroidNothingReachesJavaAndOnAndroidTheAdAndRateCallsDoAndTheMenusGoOnWithoutAnAd(bool android)
 	{
 		if (android)
 			Application.platform = RuntimePlatform.Android;
+		System.Collections.Generic.List<string> calls = AndroidCalls();
 		MenuScene scene = MenuScene.Enter();
 		Assert.Equal(android, Platform.jc != null);
 		Assert.True(scene.main.enabled && !Platform.IsFullScreenReady());
@@ -161,5 +162,11 @@ public class OfferTests : GameTest
 		MenuScene.Click(scene.main, 0);
 		Engine.Run(2f);
 		Assert.True(scene.level.gameObject.active);
+		// On Android: the fake loading, ad asks (none is ready), rate, the quit dialog's ad asks and
+		// its close, the level menu's feature view.
+		string[] expected = { "internalGetPassedTime", "internalHideFakeLoading", "internalIsFullScreenSmallReady",
+			"internalIsFullScreenSmallReady", "internalDirectToMarket", "internalIsFullScreenSmallReady",
+			"internalIsFullScreenSmallReady", "internalCloseFullScreenSmall", "internalShowFeatureView 0" };
+		Assert.Equal(android ? expected : new string[0], calls);
 	}
 }

@@ -144,6 +144,7 @@ public class ShopTests : GameTest
 		PlayerPrefs.SetInt("_JEWEL", 5);
 		MenuScene scene = OpenShop();
 		InnerPurchaseButtonController popup = scene.innerPurchase;
+		List<string> calls = AndroidCalls();
 		MenuScene.Click(scene.money, 1);
 		Engine.Run(1f);
 		Assert.True(popup.gameObject.active && !scene.shop.enabled && !scene.money.enabled);
@@ -151,6 +152,7 @@ public class ShopTests : GameTest
 		Assert.Equal("x 60", popup.moneyTypeSwitcherArray[5].times.text);
 		MenuScene.Click(popup, 5);
 		Engine.Run(1f);
+		Assert.Equal(new[] { "internalPurchase 5" }, calls);
 		Assert.Equal(5, GlobalManager.jewel);
 
 		ReportPurchase("OnPurchaseJewelSuccess", 60);
@@ -165,6 +167,7 @@ public class ShopTests : GameTest
 		Engine.Run(1f);
 		Assert.Same(popup.titleTexture[1], popup.title.texture);
 		MenuScene.Click(popup, 0);
+		Assert.Equal(new[] { "internalPurchase 5", "internalPurchase 6" }, calls);
 		Assert.Equal(100, GlobalManager.money);
 		ReportPurchase("OnPurchaseMoneySuccess", 1000);
 		Assert.Equal(1100, PlayerPrefs.GetInt("_MONEY", 0));
