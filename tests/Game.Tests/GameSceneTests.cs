@@ -251,4 +251,24 @@ public class GameSceneTests : GameTest
 		Assert.Equal(220, scene.finishMenu.GetComponent<FinishBonusController>().addMoney);
 		Assert.Equal(7, GlobalManager.stageLevel[1]);
 	}
+
+	[Fact]
+	public void TheFurnitureBetweenTheCameraAndThePlayerTurnsSeeThroughAndBack()
+	{
+		GameScene scene = GameScene.Load(1, maxEnemies: 0);
+		scene.Play();
+		// The table on the map's cells x 8..16, z 5..11: the player walks east along its back, where
+		// the camera looks down at it over the table.
+		ChangeMaterial table = Object.FindObjectsOfType(typeof(ChangeMaterial)).Cast<ChangeMaterial>()
+			.Single(c => c.collider.bounds.Contains(new Vector3(12, 1, 8)));
+		scene.player.transform.position = new Vector3(3, 0, 12.2f);
+		Input.SetAxis("Horizontal", 1);
+		Engine.Frame();
+		Assert.Same(table.originMaterial, table.renderer.sharedMaterial);
+
+		Assert.True(GameScene.RunUntil(() => table.renderer.sharedMaterial == table.newMaterial, 3));
+		Assert.InRange(scene.player.transform.position.x, 7.5f, 8);
+		Assert.True(GameScene.RunUntil(() => table.renderer.sharedMaterial == table.originMaterial, 3));
+		Assert.InRange(scene.player.transform.position.x, 16.5f, 17);
+	}
 }

@@ -171,17 +171,14 @@ public class PathFindingTests : GameTest
 	{
 		GameScene scene = GameScene.Load(1, maxEnemies: 0);
 		scene.Play();
-		// A table on the map's blocked cells x 8..16, z 5..11, between the enemy and the player.
-		BoxCollider table = new GameObject("table").AddComponent<BoxCollider>();
-		table.transform.position = new Vector3(12.5f, 1, 8.5f);
-		table.size = new Vector3(7, 2, 5);
+		// The scene's table on the map's blocked cells x 8..16, z 5..11 is between the enemy and the player.
 		scene.player.transform.position = new Vector3(12, 0, 0);
 		scene.game.SpawnEnemy(0, new Vector3(12, 0, 20));
 		Engine.Frame();
 		Transform enemy = scene.Enemies()[0].transform;
 
 		// It walks into the table and stays stuck there for a second.
-		Assert.True(GameScene.RunUntil(() => enemy.position.z < 12, 5));
+		Assert.True(GameScene.RunUntil(() => enemy.position.z < 12.5f, 5));
 		float stuck = Time.time;
 		Assert.True(GameScene.RunUntil(() => Mathf.Abs(enemy.position.x - 12) > 1, 5));
 		Assert.True(Time.time - stuck > 1);

@@ -81,6 +81,18 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
+	public void WithEffectsOffThePlayerWalkingIntoTheBorderWallStopsThere()
+	{
+		Screen.width = 640;   // a small screen turns the effects off: physics steps of 1/25 s
+		Begin();
+		pc.transform.position = new Vector3(100, 0, 0);
+		Input.SetAxis("Horizontal", 1);
+		Engine.Run(2);
+		// The wall on the map's last column, x 105, stops it a radius short of its face.
+		Assert.InRange(pc.transform.position.x, 103.5f, 104);
+	}
+
+	[Fact]
 	public void TheMouseAimsWhenAutoAimIsOffAndMeleeTurnsItOnToFaceTheNearestEnemy()
 	{
 		PlayerPrefs.SetInt("_AUTO_AIM", 0);
