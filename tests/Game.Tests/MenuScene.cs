@@ -110,8 +110,8 @@ internal sealed class MenuScene
 		for (int i = 0; i < GlobalManager.MAX_MELEE_AMOUNT; i++)
 		{
 			if (i < GlobalManager.MAX_GUN_AMOUNT)
-				player.gunWeaponList.Add(Weapon<UIGunWeapon>(animation, "Gun" + i));
-			player.meleeWeaponList.Add(Weapon<UIMeleeWeapon>(animation, "Melee" + i));
+				player.gunWeaponList.Add(Weapon<UIGunWeapon>(animation, "Gun" + i, GameScene.Guns[i]));
+			player.meleeWeaponList.Add(Weapon<UIMeleeWeapon>(animation, "Melee" + i, GameScene.Melees[i]));
 			if (i < GlobalManager.MAX_CHARACTER_AMOUNT)
 				player.characterList.Add(Add<MeshRenderer>(Obj(model.transform, "Character" + i)));
 		}
@@ -231,6 +231,8 @@ internal sealed class MenuScene
 		ShopSlider slider = Add<ShopSlider>(Obj(shop.transform, name));
 		slider.playerController = player;
 		slider.shopItemList = new List<ShopItemButtonController>();
+		// The double weapons and the shotguns, as in the game scene (GameScene.Guns, Melees).
+		string kinds = type == ShopItemType.Gun ? GameScene.Guns : type == ShopItemType.Melee ? GameScene.Melees : "";
 		for (int i = 0; i < count; i++)
 		{
 			ShopItemButtonController item = Add<ShopItemButtonController>(Obj(slider.transform, type + "Item" + i));
@@ -244,13 +246,16 @@ internal sealed class MenuScene
 			item.duration = 20 + i;
 			item.durationUp = 2;
 			item.extra = i % 2;
+			item.isDouble = i < kinds.Length && kinds[i] == 'D';
+			item.isShotGun = type == ShopItemType.Gun && kinds[i] == 'S';
 			slider.shopItemList.Add(item);
 		}
 		return slider;
 	}
 
-	// A weapon of the model: its renderer, and its idle clip among the model's animations.
-	private T Weapon<T>(Animation animation, string name) where T : Component
+	// A weapon of the model: its renderer, its idle clip among the model's animations, and its kind
+	// as in the game scene (GameScene.Guns, Melees): a double weapon, or a shotgun among the guns.
+	private T Weapon<T>(Animation animation, string name, char kind) where T : Component
 	{
 		GameObject go = Obj(animation.transform, name);
 		Add<MeshRenderer>(go);
@@ -258,6 +263,9 @@ internal sealed class MenuScene
 		animation.AddClip(idle, idle.name);
 		T weapon = Add<T>(go);
 		typeof(T).GetField("idleAnimation").SetValue(weapon, idle);
+		typeof(T).GetField("isDouble").SetValue(weapon, kind == 'D');
+		if (weapon is UIGunWeapon)
+			(weapon as UIGunWeapon).isShotGun = kind == 'S';
 		return weapon;
 	}
 

@@ -43,7 +43,8 @@ public class ShopTests : GameTest
 		Assert.Equal(-1f, guns.transform.position.x);
 
 		MenuScene.Click(guns.shopItemList[10], 4);
-		Assert.Equal(new[] { "Gun 10", "20", "30" }, new[] { guns.itemNameText.text, guns.itemDamageText.text, guns.itemDurationText.text });
+		// Gun 10, a shotgun: its magazine of 30 is five shots of six.
+		Assert.Equal(new[] { "Gun 10", "20", "5" }, new[] { guns.itemNameText.text, guns.itemDamageText.text, guns.itemDurationText.text });
 		Assert.True(guns.damageChange.enabled && guns.damageChange.texture == guns.upTexture && guns.extraChange.texture == guns.downTexture);
 		Assert.True(scene.player.gunWeaponList[10].renderer.enabled && !scene.player.gunWeaponList[9].renderer.enabled);
 
