@@ -251,4 +251,47 @@ public class GameSceneTests : GameTest
 		Assert.Equal(220, scene.finishMenu.GetComponent<FinishBonusController>().addMoney);
 		Assert.Equal(7, GlobalManager.stageLevel[1]);
 	}
+
+	[Fact]
+	public void TheSceneShowsShadowsMuzzleFlashesAndSpinningCoins()
+	{
+		GameScene scene = GameScene.Load(1, maxEnemies: 0);
+		scene.Play();
+		PlayerController pc = scene.player;
+		// The player's shadow, an object of its own, stays under it as it walks.
+		Input.SetAxis("Horizontal", 1);
+		Engine.Run(1);
+		Input.SetAxis("Horizontal", 0);
+		Vector3 at = pc.transform.position;
+		Assert.Equal(new Vector3(at.x, 0.1f, at.z), pc.shadow.transform.position);
+
+		// The machine gun's flash flickers in size; the candy it kills drops its coins, its shadow sinking with it.
+		scene.game.SpawnEnemy(0, at + new Vector3(6, 0, 0));
+		AITemplate candy = scene.Enemies()[0];
+		candy.SetTreasure(ChestTreasure.Gold);
+		GameScene.Fire(true);
+		Transform flash = pc.gunWeaponList[9].muzzleFlash.transform;
+		Assert.True(GameScene.RunUntil(() => flash.gameObject.active, 1));
+		Engine.Frame();
+		Assert.NotEqual(Vector3.one, flash.localScale);
+		Assert.True(GameScene.RunUntil(() => candy.isDead, 3));
+		Assert.True(candy.shadowAnimationController.animation.IsPlaying("shadow_move"));
+		GameScene.Fire(false);
+		Transform coin = ((CoinRotate)Object.FindObjectOfType(typeof(CoinRotate))).transform;
+		Quaternion turned = coin.rotation;
+		Engine.Frame();
+		Assert.NotEqual(turned, coin.rotation);
+
+		// The bazooka's flash shows, and its muzzle hides after 0.15 s while the flash stays.
+		scene = GameScene.Load(1, maxEnemies: 0, menu: () => GlobalManager.selectedGun = 6);
+		scene.Play();
+		BazookaMuzzleFalshAnimate bazooka = scene.player.gunWeaponList[6].muzzleFlash.GetComponent<BazookaMuzzleFalshAnimate>();
+		scene.game.SpawnEnemy(0, new Vector3(0, 0, -9));
+		GameScene.Fire(true);
+		Assert.True(GameScene.RunUntil(() => bazooka.gameObject.active, 1));
+		Engine.Run(0.1f);
+		Assert.True(bazooka.muzzle.active);
+		Engine.Run(0.1f);
+		Assert.True(bazooka.gameObject.active && !bazooka.muzzle.active);
+	}
 }

@@ -73,19 +73,18 @@ public class StageSelectTests : GameTest
 	[Fact]
 	public void ThePrepareScreenShowsTheEquippedWeaponsTurnsTheModelAndGoesBack()
 	{
-		PlayerPrefs.SetInt("_LAST_SELECTED_GUN", 10);
+		PlayerPrefs.SetInt("_LAST_SELECTED_GUN", 14);
 		MenuScene scene = Levels(0);
-		scene.shop.gunSlider.shopItemList[10].isDouble = true;
 		Choose(scene.level.levelSlider, 0);
 		PrepareButtonController prepare = scene.prepare;
-		// Gun 10: damage 20 + the character's 11, magazine 30 as two of 15.
-		Assert.Equal(new[] { "Gun 10", "31", "15 x2" }, new[] { prepare.weaponName.text, prepare.weaponDamage.text, prepare.weaponDuration.text });
+		// Gun 14, a double gun: damage 24 + the character's 11, magazine 34 as two of 17.
+		Assert.Equal(new[] { "Gun 14", "35", "17 x2" }, new[] { prepare.weaponName.text, prepare.weaponDamage.text, prepare.weaponDuration.text });
 		MenuScene.Click(prepare, 4);
 		Assert.Equal(new[] { "Melee 7", "28", "27", "Durability :" },
 			new[] { prepare.weaponName.text, prepare.weaponDamage.text, prepare.weaponDuration.text, prepare.durationText.text });
 		MenuScene.Click(prepare, 3);
 		Assert.Equal("Mag.Size :", prepare.durationText.text);
-		Assert.Equal("15 x2", prepare.weaponDuration.text);
+		Assert.Equal("17 x2", prepare.weaponDuration.text);
 
 		Rect model = MenuScene.RectOf(prepare, 5);
 		MenuScene.Drag(MenuScene.Centre(prepare, 5), new Vector2(model.x + 1f, model.y + 5f));
