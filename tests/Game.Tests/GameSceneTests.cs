@@ -253,22 +253,56 @@ public class GameSceneTests : GameTest
 	}
 
 	[Fact]
-	public void TheFurnitureBetweenTheCameraAndThePlayerTurnsSeeThroughAndBack()
+	public void TheSceneShowsSeeThroughFurnitureShadowsMuzzleFlashesAndSpinningCoins()
 	{
 		GameScene scene = GameScene.Load(1, maxEnemies: 0);
 		scene.Play();
+		PlayerController pc = scene.player;
 		// The table on the map's cells x 8..16, z 5..11: the player walks east along its back, where
-		// the camera looks down at it over the table.
+		// the camera looks down at it over the table, which turns see-through and back.
 		ChangeMaterial table = Object.FindObjectsOfType(typeof(ChangeMaterial)).Cast<ChangeMaterial>()
 			.Single(c => c.collider.bounds.Contains(new Vector3(12, 1, 8)));
-		scene.player.transform.position = new Vector3(3, 0, 12.2f);
+		pc.transform.position = new Vector3(3, 0, 12.2f);
 		Input.SetAxis("Horizontal", 1);
 		Engine.Frame();
 		Assert.Same(table.originMaterial, table.renderer.sharedMaterial);
-
 		Assert.True(GameScene.RunUntil(() => table.renderer.sharedMaterial == table.newMaterial, 3));
-		Assert.InRange(scene.player.transform.position.x, 7.5f, 8);
+		Assert.InRange(pc.transform.position.x, 7.5f, 8);
 		Assert.True(GameScene.RunUntil(() => table.renderer.sharedMaterial == table.originMaterial, 3));
-		Assert.InRange(scene.player.transform.position.x, 16.5f, 17);
+		Assert.InRange(pc.transform.position.x, 16.5f, 17);
+		// The player's shadow, an object of its own, stays under it.
+		Input.SetAxis("Horizontal", 0);
+		Engine.Frame();
+		Vector3 at = pc.transform.position;
+		Assert.Equal(new Vector3(at.x, 0.1f, at.z), pc.shadow.transform.position);
+
+		// The machine gun's flash flickers in size; the candy it kills drops its coins, its shadow sinking with it.
+		scene.game.SpawnEnemy(0, at + new Vector3(6, 0, 0));
+		AITemplate candy = scene.Enemies()[0];
+		candy.SetTreasure(ChestTreasure.Gold);
+		GameScene.Fire(true);
+		Transform flash = pc.gunWeaponList[9].muzzleFlash.transform;
+		Assert.True(GameScene.RunUntil(() => flash.gameObject.active, 1));
+		Engine.Frame();
+		Assert.NotEqual(Vector3.one, flash.localScale);
+		Assert.True(GameScene.RunUntil(() => candy.isDead, 3));
+		Assert.True(candy.shadowAnimationController.animation.IsPlaying("shadow_move"));
+		GameScene.Fire(false);
+		Transform coin = ((CoinRotate)Object.FindObjectOfType(typeof(CoinRotate))).transform;
+		Quaternion turned = coin.rotation;
+		Engine.Frame();
+		Assert.NotEqual(turned, coin.rotation);
+
+		// The bazooka's flash shows, and its muzzle hides after 0.15 s while the flash stays.
+		scene = GameScene.Load(1, maxEnemies: 0, menu: () => GlobalManager.selectedGun = 6);
+		scene.Play();
+		BazookaMuzzleFalshAnimate bazooka = scene.player.gunWeaponList[6].muzzleFlash.GetComponent<BazookaMuzzleFalshAnimate>();
+		scene.game.SpawnEnemy(0, new Vector3(0, 0, -9));
+		GameScene.Fire(true);
+		Assert.True(GameScene.RunUntil(() => bazooka.gameObject.active, 1));
+		Engine.Run(0.1f);
+		Assert.True(bazooka.muzzle.active);
+		Engine.Run(0.1f);
+		Assert.True(bazooka.gameObject.active && !bazooka.muzzle.active);
 	}
 }
