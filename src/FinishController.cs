@@ -225,7 +225,7 @@ public class FinishController : ButtonControll {
 		
 		if(GameController.GetInstance().isWin){
 			
-			Platform.LevelWinFlurrySend((GlobalManager.selectedStage+1).ToString());
+			Platform.LevelWinFlurrySend((currentSelectedStageIndex+1).ToString());
 			GlobalManager.continousLoseTimes = 0;
 		}
 		else{

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -16,7 +17,7 @@ public class InGameMenuTests : GameTest
 
 	private static void Click(ButtonControll menu, int button)
 	{
-		GameScene.Click(menu.buttons[button].buttonGUITexture);
+		MenuScene.Click(menu, button);   // a touch on Android
 	}
 
 	[Fact]
@@ -154,6 +155,9 @@ public class InGameMenuTests : GameTest
 	[Fact]
 	public void TheFinishScreenOffersRatingAfterStageFiveTheShopAfterALossAndTheEndlessModeAfterStageFifteen()
 	{
+		Application.platform = RuntimePlatform.Android;
+		Platform.PlatformInit();   // as the menu runs it
+		List<string> calls = AndroidCalls();
 		FinishController finish = null;
 		GameScene Finish(int stage, bool win)
 		{
@@ -171,6 +175,8 @@ public class InGameMenuTests : GameTest
 		// Stage005 won for the first time: the rate popup; rate goes to the Android side and back to the finish screen.
 		GameScene scene = Finish(4, true);
 		Assert.True(GameScene.RunUntil(() => scene.rateMenu.active && scene.game.rateButtonController.enabled, 5));
+		Assert.Equal(new[] { "internalLevelStartFlurrySend 5", "internalLevelWinFlurrySend 5" },
+			calls.Where(call => call.StartsWith("internalLevel")));
 		Engine.Run(1);
 		Click(scene.game.rateButtonController, 0);
 		Assert.True(!scene.rateMenu.active && !finish.finishMask.enabled && GlobalManager.isRated);
