@@ -1,6 +1,6 @@
 /*
  * A health variant whose response to damage depends on DurationType. When health runs out, a
- * Weapon locks the player's melee and may start tutorial 2, and a Melee cancels the melee attack.
+ * Gun locks the player's melee and may start tutorial 2, and a Melee cancels the melee attack.
  * An NPC not marked isTest dies and fails the mission, unless the stage is already won. Hits an
  * NPC survives call BeAttacked and may start stage tutorials.
  */

@@ -2461,17 +2461,16 @@ public class GameController : MonoBehaviour {
 				freePos.z >= downSouth &&
 				sceneMap[(int)freePos.x + (int)gameWidth, (int)freePos.z + (int)gameHeight] == false) {
 				if(GlobalManager.selectedStageIsEndless) {
-					bool flag = false;
-					for(int i = 0; i < weaponChangePos.Count && flag == false; i ++) {
-						if(Mathf.Abs(freePos.x - weaponChangePos[i].x) > 3.0f) {
-							if(Mathf.Abs(freePos.z - weaponChangePos[i].z) > 3.0f) {
-								flag = true;
-							}
+					bool flag = true;
+					for(int i = 0; i < weaponChangePos.Count && flag == true; i ++) {
+						if(Mathf.Abs(freePos.x - weaponChangePos[i].x) <= 3.0f || Mathf.Abs(freePos.z - weaponChangePos[i].z) <= 3.0f) {
+							flag = false;
 						}
 					}
 					if(flag) {
 						break;
 					}
+					retry ++;
 					continue;
 				}else{
 					break;
@@ -3197,6 +3196,7 @@ public class GameController : MonoBehaviour {
 			}
 			Object.Destroy(itemList[i].gameObject);
 		}
+		itemList.Clear();
 		
 		if(winCoinAmount <= 0) {
 			pc.OnWin();

@@ -1013,7 +1013,7 @@ public class PlayerController : MonoBehaviour {
 	}
 	
 	public void OnStartAttack(){
-		if(Time.timeScale==0 || isDead==true || isWin==true || isDead==true){
+		if(Time.timeScale==0 || isDead==true || isWin==true || isFail==true){
 			return;
 		}
 		if(equipMelee==false){
@@ -1046,7 +1046,7 @@ public class PlayerController : MonoBehaviour {
 	}
 	
 	public void PowerUp(){
-		if(isDead==true || isWin==true || isDead==true){
+		if(isDead==true || isWin==true || isFail==true){
 			return;
 		}
 		canSuperAttack=false;
@@ -1278,7 +1278,7 @@ public class PlayerController : MonoBehaviour {
 					health.OnDamage(melee.superDamage, true, false);
 				}
 				float force = melee.force;
-				if(health.dead==true){
+				if(health && health.dead==true){
 					force = melee.superForce;
 				}
 				
@@ -1308,7 +1308,7 @@ public class PlayerController : MonoBehaviour {
 							
 							if(superAttackableEnemys[i].rigidbody){
 								float force = melee.force;
-								if(health.dead==true){
+								if(health && health.dead==true){
 									force = melee.superForce;
 								}
 								Vector3 rightForce = right.normalized*force;
@@ -1343,7 +1343,7 @@ public class PlayerController : MonoBehaviour {
 					//Add Force
 					if(enemys[i].rigidbody){
 						float force = melee.force;
-						if(health.dead==true){
+						if(health && health.dead==true){
 							force = melee.superForce;
 						}
 						Vector3 addForce=toward.normalized*force;
@@ -1367,7 +1367,7 @@ public class PlayerController : MonoBehaviour {
 				if(enemys[i].rigidbody){
 					Vector3 toward = enemys[i].transform.position - transform.position;
 					float force = melee.force;
-					if(health.dead==true){
+					if(health && health.dead==true){
 						force = melee.superForce;
 					}
 					Vector3 addForce=toward.normalized*force;
@@ -1622,7 +1622,7 @@ public class PlayerController : MonoBehaviour {
 			if(enemys[i].rigidbody){
 				Vector3 toward = enemys[i].transform.position - transform.position;
 				float force = 100f;
-				if(health.dead==true){
+				if(health && health.dead==true){
 					force = melee.superForce;
 				}
 				Vector3 addForce=toward.normalized*force;

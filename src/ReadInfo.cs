@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 public static class ReadInfo
 {
     public static bool[,] readSceneMap(string sceneMapName)
@@ -38,14 +39,14 @@ public static class ReadInfo
         {
             string[] attributes = playerAttributes[i].Split(' ');
             PlayerAttribute playerAttribute = new PlayerAttribute();
-            if (!float.TryParse(attributes[0], out playerAttribute.baseHealth) ||
-                !float.TryParse(attributes[1], out playerAttribute.healthUp) ||
-                !float.TryParse(attributes[2], out playerAttribute.damage) ||
-                !float.TryParse(attributes[3], out playerAttribute.damageUp) ||
-                !float.TryParse(attributes[4], out playerAttribute.speed) ||
-                !float.TryParse(attributes[5], out playerAttribute.healthRegenerateSpeed) ||
-                !float.TryParse(attributes[6], out playerAttribute.healthRegenerateCool) ||
-                !float.TryParse(attributes[7], out playerAttribute.weight)
+            if (!float.TryParse(attributes[0], NumberStyles.Float, CultureInfo.InvariantCulture, out playerAttribute.baseHealth) ||
+                !float.TryParse(attributes[1], NumberStyles.Float, CultureInfo.InvariantCulture, out playerAttribute.healthUp) ||
+                !float.TryParse(attributes[2], NumberStyles.Float, CultureInfo.InvariantCulture, out playerAttribute.damage) ||
+                !float.TryParse(attributes[3], NumberStyles.Float, CultureInfo.InvariantCulture, out playerAttribute.damageUp) ||
+                !float.TryParse(attributes[4], NumberStyles.Float, CultureInfo.InvariantCulture, out playerAttribute.speed) ||
+                !float.TryParse(attributes[5], NumberStyles.Float, CultureInfo.InvariantCulture, out playerAttribute.healthRegenerateSpeed) ||
+                !float.TryParse(attributes[6], NumberStyles.Float, CultureInfo.InvariantCulture, out playerAttribute.healthRegenerateCool) ||
+                !float.TryParse(attributes[7], NumberStyles.Float, CultureInfo.InvariantCulture, out playerAttribute.weight)
                 )
             {
                 return null;
@@ -74,7 +75,7 @@ public static class ReadInfo
             return null;
         }
         stageFileLines = textAsset.text.Split('\n');
-        if (!stageFileLines[0].Equals("stage"))
+        if (!stageFileLines[0].Trim().Equals("stage"))
         {
             return null;
         }
@@ -271,7 +272,7 @@ public static class ReadInfo
         so.position = readVector(tokens[1].Trim());
         Vector3 vector = readVector(tokens[2].Trim());
         so.rotation = Quaternion.Euler(vector);
-        if (!float.TryParse(tokens[3], out so.health))
+        if (!float.TryParse(tokens[3], NumberStyles.Float, CultureInfo.InvariantCulture, out so.health))
         {
             so.health = 100.0f;
         }
@@ -289,7 +290,7 @@ public static class ReadInfo
         float[] temp = new float[3];
         for (int i = 0; i < 3; i++)
         {
-            if (!float.TryParse(list[i], out temp[i]))
+            if (!float.TryParse(list[i], NumberStyles.Float, CultureInfo.InvariantCulture, out temp[i]))
             {
                 temp[i] = 0.0f;
             }
@@ -332,7 +333,7 @@ public static class ReadInfo
             roundEnemy.amount = new List<int>();
             string[] list = token.Split(' ');
             float time;
-            if (!float.TryParse(list[0], out time))
+            if (!float.TryParse(list[0], NumberStyles.Float, CultureInfo.InvariantCulture, out time))
             {
                 time = 0.0f;
             }
@@ -468,7 +469,7 @@ public static class ReadInfo
         for (int i = 0; i < list.Length; i++)
         {
             float temp;
-            if (!float.TryParse(list[i], out temp))
+            if (!float.TryParse(list[i], NumberStyles.Float, CultureInfo.InvariantCulture, out temp))
             {
                 temp = 0.0f;
             }
@@ -657,7 +658,7 @@ public static class ReadInfo
             for (int j = 0; j < levelAndDiff.Length; j++)
             {
                 float setting = 0.0f;
-                float.TryParse(levelAndDiff[j], out setting);
+                float.TryParse(levelAndDiff[j], NumberStyles.Float, CultureInfo.InvariantCulture, out setting);
                 diffList.Add(setting);
             }
             difficulty.Add(diffList);
@@ -716,19 +717,19 @@ public static class ReadInfo
             }
             EndlessRound er = new EndlessRound();
             float time = 10.0f;
-            float.TryParse(items[0], out time);
+            if (!float.TryParse(items[0], NumberStyles.Float, CultureInfo.InvariantCulture, out time)) time = 10.0f;
             er.time = time;
 
             int roundPerWave = 4;
-            int.TryParse(items[1], out roundPerWave);
+            if (!int.TryParse(items[1], out roundPerWave)) roundPerWave = 4;
             er.roundsPerWave = roundPerWave;
 
             int range = 5;
-            int.TryParse(items[2], out range);
+            if (!int.TryParse(items[2], out range)) range = 5;
             er.range = range;
 
             int bonus = 10;
-            int.TryParse(items[3], out bonus);
+            if (!int.TryParse(items[3], out bonus)) bonus = 10;
             er.bonus = bonus;
 
             int waveDifficulty = 0;

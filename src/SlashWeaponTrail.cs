@@ -344,12 +344,19 @@ public class SlashWeaponTrail : MonoBehaviour
 	{
 		trailBase.position		= transform.position + transform.forward * 0.6f;
 
+		if(pc.meleeType == MeleeType.Princk)
+			trailBase.position		= transform.position - transform.forward * 2.0f;
+
 		if(pc.meleeType == MeleeType.Slash || pc.meleeType == MeleeType.SlashDouble)
 		{
 			if(pc.meleeLength >= 4.0f)
 				trailTip.position		= trailBase.position + transform.forward * pc.meleeLength * 0.7f;
 			else
 				trailTip.position		= trailBase.position + transform.forward * pc.meleeLength * 0.5f;
+		}
+		else if(pc.meleeType == MeleeType.Princk)
+		{
+			trailTip.position		= trailBase.position + transform.forward * pc.meleeLength * 1.3f;
 		}
 		else
 		{

@@ -61,4 +61,29 @@ public class GameDataTests : GameTest
 		Resources.Register("EndlessRound0", new TextAsset("10 3 2 50"));
 		Assert.Null(ReadInfo.ReadEndlessRound(0));
 	}
+
+	[Fact]
+	public void AStageSavedWithWindowsLineEndsAndDecimalsReadOnACommaLocaleReadAsShipped()
+	{
+		StageInfo shipped = ReadInfo.readStageInfo(0, false);
+		Resources.Register("Stage001", new TextAsset(((TextAsset)Resources.Load("Stage001")).text.Replace("\n", "\r\n")));
+		StageInfo crlf = ReadInfo.readStageInfo(0, false);
+		Assert.True(crlf.type == shipped.type && crlf.rounds.Count == shipped.rounds.Count);
+		Assert.Equal(shipped.refreshPos, crlf.refreshPos);
+		Assert.Equal(shipped.attributeIndex, crlf.attributeIndex);
+
+		System.Globalization.CultureInfo comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		System.Globalization.CultureInfo.CurrentCulture = comma;
+		try
+		{
+			Assert.Equal(4.5f, ReadInfo.readPlayerAttribute()[1].speed);
+			Assert.Equal(1.2f, ReadInfo.readPlayerAttribute()[1].weight);
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+		}
+	}
 }

@@ -133,6 +133,7 @@ public class InGameMenuTests : GameTest
 		Assert.Equal("12", save.jewelText.text);
 		string clock = scene.game.timeToShow.text;
 		Assert.True(scene.player.getGunDuration < 200);
+		GameScene.Crate(scene.player.transform.position + new Vector3(2, 0, 0));
 
 		Click(save, 0);
 		Assert.Equal(7, PlayerPrefs.GetInt("_JEWEL", 0));

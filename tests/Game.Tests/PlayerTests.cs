@@ -270,6 +270,7 @@ public class PlayerTests : GameTest
 		scene.game.SpawnItem(3, Vector3.zero);
 		Assert.True(GameScene.RunUntil(() => super.enabled, 2));
 		Health enemy = Enemy(x, z, 10);
+		GameScene.Crate(new Vector3(x + 1, 0, z));
 		Click(2);
 		Assert.True(pc.isInvincible && pc.isMelee);
 		pc.GetComponent<PlayerHealth>().OnDamage(50);

@@ -290,4 +290,18 @@ public class StageTypeTests : GameTest
 		Assert.True(danger[3].isVisible);
 		Assert.All(scene.Enemies(), e => Assert.InRange((e.transform.position - new Vector3(-30, 0, -20)).magnitude, 0, 10));
 	}
+
+	[Fact]
+	public void AnEndlessStagesFreeSpotsKeepClearOfEveryWeaponBox()
+	{
+		GameScene scene = GameScene.Load(0, endless: true);
+		scene.Play();
+		// Spots within 10 of (10, 0, 0), as for bullets dropped by a player there, near the box at (20, 0, -10).
+		System.Reflection.MethodInfo free = typeof(GameController).GetMethod("GetFreePosition", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		for (int i = 0; i < 40; i++)
+		{
+			Vector3 spot = (Vector3)free.Invoke(scene.game, new object[] { new Vector3(10, 0, 0), 10f });
+			Assert.All(new[] { -20f, 20f }, x => Assert.True(Mathf.Abs(spot.x - x) > 3 && Mathf.Abs(spot.z + 10) > 3));
+		}
+	}
 }
