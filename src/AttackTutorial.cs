@@ -35,7 +35,7 @@ public class AttackTutorial : MonoBehaviour
 			// moveSpeed 2, so the board lands exactly on endPos by then.
 			boardTr.localPosition = Vector3.Lerp(boardTr.localPosition,endPos,Mathf.Clamp01((Time.time - startTime) * moveSpeed));
 
-			if (boardTr.position.x - endPos.x < 0.005f)
+			if (boardTr.localPosition.x - endPos.x < 0.005f)
             {
 				enterMove = false;
 				boardTr.localPosition = endPos;

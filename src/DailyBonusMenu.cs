@@ -106,8 +106,10 @@ public class DailyBonusMenu : ButtonControll
 			dailyBonus[GlobalManager.continousLoginDays].AddDailyBonus();
 		}
 		
-		dailyBonus[GlobalManager.continousLoginDays].check.enabled = false;
-		checkTr = dailyBonus[GlobalManager.continousLoginDays].check.transform;
+		// Past the last day the check goes on the last one.
+		int checkDay = Mathf.Min(GlobalManager.continousLoginDays, dailyBonus.Count - 1);
+		dailyBonus[checkDay].check.enabled = false;
+		checkTr = dailyBonus[checkDay].check.transform;
 
 		GlobalManager.needShowDailyBounus = false;
 	}

@@ -39,7 +39,7 @@ public class EnhanceTutorial : MonoBehaviour {
 				if(!inverseMove) {
 					boardTr.localPosition = Vector3.Lerp(boardTr.localPosition, middlePos, Mathf.Clamp01((Time.time - startTime) * moveSpeed));
 				
-					if(boardTr.position.y - middlePos.y < 0.005f) {
+					if(boardTr.localPosition.y - middlePos.y < 0.005f) {
 						inverseMove = true;
 						boardTr.localPosition = middlePos;
 						
@@ -48,7 +48,7 @@ public class EnhanceTutorial : MonoBehaviour {
 				} else {
 					boardTr.localPosition = Vector3.Lerp(boardTr.localPosition, endPos, Mathf.Clamp01((Time.time - startTime) * moveSpeed));
 				
-					if(endPos.y - boardTr.position.y < 0.005f) {
+					if(endPos.y - boardTr.localPosition.y < 0.005f) {
 						inverseMove = false;
 						enterMove = false;
 						boardTr.localPosition = endPos;
@@ -65,9 +65,9 @@ public class EnhanceTutorial : MonoBehaviour {
 			if(enterMove) {
 				boardTr.localPosition = Vector3.Lerp(boardTr.localPosition, quitPos, Mathf.Clamp01((Time.time - startTime) * moveSpeed));
 				
-				if(boardTr.position.y - quitPos.y < 0.005f) {
+				if(boardTr.localPosition.y - quitPos.y < 0.005f) {
 					enterMove = false;
-					boardTr.position = quitPos;
+					boardTr.localPosition = quitPos;
 					
 					quitArrow.ShowUp();
 			

@@ -56,7 +56,7 @@ public class EnterEnhanceTutorial : MonoBehaviour {
 				if(!inverseMove) {
 					boardTr.localPosition = Vector3.Lerp(boardTr.localPosition, middlePos, Mathf.Clamp01((Time.time - startTime) * moveSpeed));
 				
-					if(boardTr.position.y - middlePos.y < 0.005f) {
+					if(boardTr.localPosition.y - middlePos.y < 0.005f) {
 						inverseMove = true;
 						boardTr.localPosition = middlePos;
 						
@@ -65,7 +65,7 @@ public class EnterEnhanceTutorial : MonoBehaviour {
 				} else {
 					boardTr.localPosition = Vector3.Lerp(boardTr.localPosition, endPos, Mathf.Clamp01((Time.time - startTime) * moveSpeed));
 				
-					if(endPos.y - boardTr.position.y < 0.005f) {
+					if(endPos.y - boardTr.localPosition.y < 0.005f) {
 						inverseMove = false;
 						enterMove = false;
 						boardTr.localPosition = endPos;
@@ -149,7 +149,7 @@ public class EnterEnhanceTutorial : MonoBehaviour {
 				
 				boardTr.localPosition = Vector3.Lerp(boardTr.localPosition, endPos, Mathf.Clamp01((Time.time - startTime) * moveSpeed));
 				
-				if(endPos.y - boardTr.position.y < 0.005f) {
+				if(endPos.y - boardTr.localPosition.y < 0.005f) {
 					inverseMove = false;
 					enterMove = false;
 					boardTr.localPosition = endPos;
@@ -163,9 +163,9 @@ public class EnterEnhanceTutorial : MonoBehaviour {
 			if(enterMove) {
 				boardTr.localPosition = Vector3.Lerp(boardTr.localPosition, tagPos, Mathf.Clamp01((Time.time - startTime) * moveSpeed));
 				
-				if(boardTr.position.y - tagPos.y < 0.005f) {
+				if(boardTr.localPosition.y - tagPos.y < 0.005f) {
 					enterMove = false;
-					boardTr.position = tagPos;
+					boardTr.localPosition = tagPos;
 					
 					tagArrow.ShowUp();
 					
@@ -177,9 +177,9 @@ public class EnterEnhanceTutorial : MonoBehaviour {
 		} else if(enterMove) {
 			boardTr.localPosition = Vector3.Lerp(boardTr.localPosition, endPos, Mathf.Clamp01((Time.time - startTime) * moveSpeed));
 			
-			if(endPos.y - boardTr.position.y < 0.005f) {
+			if(endPos.y - boardTr.localPosition.y < 0.005f) {
 				enterMove = false;
-				boardTr.position = endPos;
+				boardTr.localPosition = endPos;
 					
 				enterEnhanceArrow.ShowUp();
 			

@@ -26,7 +26,7 @@ public class EnterShopTutorial : MonoBehaviour {
 			if(!inverseMove) {
 				boardTr.localPosition = Vector3.Lerp(boardTr.localPosition, middlePos, Mathf.Clamp01((Time.time - startTime) * moveSpeed));
 				
-				if(boardTr.position.y - middlePos.y < 0.005f) {
+				if(boardTr.localPosition.y - middlePos.y < 0.005f) {
 					inverseMove = true;
 					boardTr.localPosition = middlePos;
 					
@@ -35,7 +35,7 @@ public class EnterShopTutorial : MonoBehaviour {
 			} else {
 				boardTr.localPosition = Vector3.Lerp(boardTr.localPosition, endPos, Mathf.Clamp01((Time.time - startTime) * moveSpeed));
 				
-				if(endPos.y - boardTr.position.y < 0.005f) {
+				if(endPos.y - boardTr.localPosition.y < 0.005f) {
 					inverseMove = false;
 					enterMove = false;
 					boardTr.localPosition = endPos;

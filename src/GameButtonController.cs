@@ -277,7 +277,7 @@ public class GameButtonController : ButtonControll {
 				buttonBehaviour(position,phase,buttons[1].buttonGUITexture,switchTouchDownMethod,switchTouchDragInMethod,switchTouchDragOutMethod,switchTouchUpMethod);
 			}
 			
-			if((state & VisibleState.Switch) != 0){
+			if((state & VisibleState.Super) != 0){
 				
 				if(pc.canSuperAttack){
 			

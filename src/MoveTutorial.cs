@@ -30,7 +30,7 @@ public class MoveTutorial : MonoBehaviour {
 			if(!inverseMove) {
 				boardTr.localPosition = Vector3.Lerp(boardTr.localPosition, middlePos, Mathf.Clamp01((Time.time - startTime) * moveSpeed));
 			
-				if(middlePos.y - boardTr.position.y < 0.005f) {
+				if(middlePos.y - boardTr.localPosition.y < 0.005f) {
 					inverseMove = true;
 					boardTr.localPosition = middlePos;
 					
@@ -39,7 +39,7 @@ public class MoveTutorial : MonoBehaviour {
 			} else {
 				boardTr.localPosition = Vector3.Lerp(boardTr.localPosition, endPos, Mathf.Clamp01((Time.time - startTime) * moveSpeed));
 			
-				if(boardTr.position.y - endPos.y < 0.005f) {
+				if(boardTr.localPosition.y - endPos.y < 0.005f) {
 					inverseMove = false;
 					enterMove = false;
 					boardTr.localPosition = endPos;

@@ -23,7 +23,7 @@ public class NormalTutorial : MonoBehaviour, ITutorial {
 			if(!inverseMove) {
 				boardTr.localPosition = Vector3.Lerp(boardTr.localPosition, middlePos, Mathf.Clamp01((Time.realtimeSinceStartup - startTime) * moveSpeed));
 			
-				if(boardTr.position.y - middlePos.y < 0.005f) {
+				if(boardTr.localPosition.y - middlePos.y < 0.005f) {
 					inverseMove = true;
 					boardTr.localPosition = middlePos;
 					startTime = Time.realtimeSinceStartup;
@@ -31,7 +31,7 @@ public class NormalTutorial : MonoBehaviour, ITutorial {
 			} else {
 				boardTr.localPosition = Vector3.Lerp(boardTr.localPosition, endPos, Mathf.Clamp01((Time.realtimeSinceStartup - startTime) * moveSpeed));
 			
-				if(endPos.y - boardTr.position.y < 0.005f) {
+				if(endPos.y - boardTr.localPosition.y < 0.005f) {
 					inverseMove = false;
 					enterMove = false;
 					boardTr.localPosition = endPos;

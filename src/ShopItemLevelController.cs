@@ -16,6 +16,7 @@ public class ShopItemLevelController : MonoBehaviour
 		moneyTypeTexture.texture = moneyType[type];
 		moneyTypeTexture.enabled = true;
 		money.text = amount.ToString();
+		money.enabled = true;
 		levelBackground.enabled = false;
 		for(int i = 0; i < levelTexture.Length; i++)
 		{

@@ -25,8 +25,8 @@ public class SwitchTutorial : MonoBehaviour
     void Update(){
         if(enterMove){
             boardTr.localPosition = Vector3.Lerp(boardTr.localPosition, endPos, Mathf.Clamp01((Time.time - startTime) * moveSpeed));
-            if(endPos.x - boardTr.position.x < 0.005f){
-                if(endPos.y - boardTr.position.y < 0.005f){
+            if(endPos.x - boardTr.localPosition.x < 0.005f){
+                if(endPos.y - boardTr.localPosition.y < 0.005f){
                     boardTr.localPosition = endPos;
                     switchArrow.enabled = true;
                     operationTutorial.OnSwitchTutorialShowOver();   

@@ -33,7 +33,7 @@ public class WaveTextAnimate : MonoBehaviour
 		{
 			transform.localScale = Vector3.Lerp(transform.localScale, middleSize, Mathf.Clamp01((Time.time - startTime) * scaleSpeed));
 			
-			if(transform.localScale.x < middleSize.x)
+			if(transform.localScale.x <= middleSize.x)
 			{				
 				startTime		= Time.time;
 				

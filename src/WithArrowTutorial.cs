@@ -40,7 +40,7 @@ public class WithArrowTutorial : MonoBehaviour, ITutorial
             if (!inverseMove)
             {
                 boardTr.localPosition = Vector3.Lerp(boardTr.localPosition, middlePos, Mathf.Clamp01((Time.realtimeSinceStartup - startTime) * moveSpeed));
-                if (Mathf.Abs(Mathf.Abs(boardTr.position.y) - Mathf.Abs(middlePos.y)) < 0.005f)
+                if (Mathf.Abs(Mathf.Abs(boardTr.localPosition.y) - Mathf.Abs(middlePos.y)) < 0.005f)
                 {
                     inverseMove = true;
                     boardTr.localPosition = middlePos;
@@ -50,7 +50,7 @@ public class WithArrowTutorial : MonoBehaviour, ITutorial
             else
             {
                 boardTr.localPosition = Vector3.Lerp(boardTr.localPosition, endPos, Mathf.Clamp01((Time.realtimeSinceStartup - startTime) * moveSpeed));
-                if (Mathf.Abs(Mathf.Abs(endPos.y) - Mathf.Abs(boardTr.position.y)) < 0.005f)
+                if (Mathf.Abs(Mathf.Abs(endPos.y) - Mathf.Abs(boardTr.localPosition.y)) < 0.005f)
                 {
                     inverseMove = false;
                     enterMove = false;

@@ -151,6 +151,7 @@ internal sealed class MenuScene
 		Resources.Register(GlobalManager.tutorialPrefabName[13], Engine.BuildPrefab(() =>
 		{
 			GameObject tutorial = Add<ShopTutorial>(Obj(null, "Shop")).gameObject;
+			tutorial.transform.position = new Vector3(0.5f, 0.5f, 0);   // a UI root mid-screen: the boards slide in its space
 			Complete();
 			return tutorial;
 		}));

@@ -103,23 +103,24 @@ public class OfferTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(false)]
-	[InlineData(true)]
-	public void TheDailyBonusShowsWhenTheMainMenuAppearsCreditsTodayAndClosesByButtonOrEscape(bool escape)
+	[InlineData(false, 2, 1600)]
+	[InlineData(true, 2, 1600)]
+	[InlineData(false, 6, 100)]   // past the last day: every day checked, none credited
+	public void TheDailyBonusShowsWhenTheMainMenuAppearsCreditsTodayAndClosesByButtonOrEscape(bool escape, int days, int money)
 	{
 		PlayerPrefs.SetInt("_STAGE_LEVEL_1", 0);
 		PlayerPrefs.SetInt("_MONEY", 100);
 		MenuScene scene = MenuScene.Load();
-		FromJava("SetDailyBouns", "2");
+		FromJava("SetDailyBouns", days.ToString());
 		Engine.Run(3f);
 		Assert.True(scene.dailyBonus.gameObject.active && !scene.main.enabled);
-		Assert.Equal(1600, GlobalManager.money);
-		Assert.Equal(1600, PlayerPrefs.GetInt("_MONEY", 0));
+		Assert.Equal(money, GlobalManager.money);
+		Assert.Equal(money, PlayerPrefs.GetInt("_MONEY", 0));
 		Engine.Run(2f);
 		for (int i = 0; i < 5; i++)
 		{
 			DailyBonusController day = scene.dailyBonus.dailyBonus[i];
-			Assert.Equal(i <= 2, day.check.enabled && day.title.material != day.darkCustomFontMaterial);
+			Assert.Equal(i <= days, day.check.enabled && day.title.material != day.darkCustomFontMaterial);
 		}
 
 		if (escape)
@@ -127,7 +128,7 @@ public class OfferTests : GameTest
 		else
 			MenuScene.Click(scene.dailyBonus, 0);
 		Assert.True(!scene.dailyBonus.gameObject.active && scene.main.enabled);
-		Assert.Equal(1600, GlobalManager.money);
+		Assert.Equal(money, GlobalManager.money);
 	}
 
 	[Fact]
