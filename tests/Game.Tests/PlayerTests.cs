@@ -206,6 +206,7 @@ public class PlayerTests : GameTest
 		Begin();
 		Click(1);
 		Assert.True(pc.isMelee && scene.game.autoAim);
+		Assert.Equal(Color.grey, scene.mainGUI.GetComponent<GameButtonController>().buttons[1].buttonGUITexture.color);   // lit again on release
 		Assert.True(pc.meleeWeaponList[7].renderer.enabled);
 		Assert.False(pc.gunWeaponList[9].renderer.enabled);
 		Engine.Run(0.5f);
