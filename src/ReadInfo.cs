@@ -717,19 +717,31 @@ public static class ReadInfo
             }
             EndlessRound er = new EndlessRound();
             float time = 10.0f;
-            if (!float.TryParse(items[0], NumberStyles.Float, CultureInfo.InvariantCulture, out time)) time = 10.0f;
+            if (!float.TryParse(items[0], NumberStyles.Float, CultureInfo.InvariantCulture, out time))
+            {
+                time = 10.0f;
+            }
             er.time = time;
 
             int roundPerWave = 4;
-            if (!int.TryParse(items[1], out roundPerWave)) roundPerWave = 4;
+            if (!int.TryParse(items[1], out roundPerWave))
+            {
+                roundPerWave = 4;
+            }
             er.roundsPerWave = roundPerWave;
 
             int range = 5;
-            if (!int.TryParse(items[2], out range)) range = 5;
+            if (!int.TryParse(items[2], out range))
+            {
+                range = 5;
+            }
             er.range = range;
 
             int bonus = 10;
-            if (!int.TryParse(items[3], out bonus)) bonus = 10;
+            if (!int.TryParse(items[3], out bonus))
+            {
+                bonus = 10;
+            }
             er.bonus = bonus;
 
             int waveDifficulty = 0;

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -72,10 +73,11 @@ public class GameDataTests : GameTest
 		Assert.Equal(shipped.refreshPos, crlf.refreshPos);
 		Assert.Equal(shipped.attributeIndex, crlf.attributeIndex);
 
-		System.Globalization.CultureInfo comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+		CultureInfo before = CultureInfo.CurrentCulture;
+		CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
 		comma.NumberFormat.NumberDecimalSeparator = ",";
 		comma.NumberFormat.NumberGroupSeparator = ".";
-		System.Globalization.CultureInfo.CurrentCulture = comma;
+		CultureInfo.CurrentCulture = comma;
 		try
 		{
 			Assert.Equal(4.5f, ReadInfo.readPlayerAttribute()[1].speed);
@@ -83,7 +85,7 @@ public class GameDataTests : GameTest
 		}
 		finally
 		{
-			System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+			CultureInfo.CurrentCulture = before;
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -297,7 +298,7 @@ public class StageTypeTests : GameTest
 		GameScene scene = GameScene.Load(0, endless: true);
 		scene.Play();
 		// Spots within 10 of (10, 0, 0), as for bullets dropped by a player there, near the box at (20, 0, -10).
-		System.Reflection.MethodInfo free = typeof(GameController).GetMethod("GetFreePosition", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		MethodInfo free = typeof(GameController).GetMethod("GetFreePosition", BindingFlags.NonPublic | BindingFlags.Instance);
 		for (int i = 0; i < 40; i++)
 		{
 			Vector3 spot = (Vector3)free.Invoke(scene.game, new object[] { new Vector3(10, 0, 0), 10f });
