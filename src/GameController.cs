@@ -785,7 +785,7 @@ public class GameController : MonoBehaviour {
 				npcGUITextureIndicator.SetTexture(4);
 			}
 			else{
-				GameObject go = (GameObject)Instantiate(Resources.Load("WeaponIndicator")) as GameObject;
+				GameObject go = (GameObject)Instantiate(Resources.Load("WeaponIndicator"));
 				weaponIndicator = go.GetComponent<ArrowIndicatorController>();
 			}
 		}
@@ -1293,8 +1293,8 @@ public class GameController : MonoBehaviour {
 			Spawner.Spawn(staticObjects[4], nodeList[nodeList.Count - 1].position, Quaternion.identity)
 				.GetComponent<HintLightAnimate>().ChangeDestMat();
 			
-			GameObject ori = (GameObject)Resources.Load("Health Particle") as GameObject;
-			GameObject go = (GameObject)Instantiate(ori) as GameObject;
+			GameObject ori = (GameObject)Resources.Load("Health Particle");
+			GameObject go = (GameObject)Instantiate(ori);
 			npcController.SetHealtParticle(go.GetComponent<ParticleSystem>());
 		}
 		
@@ -3302,66 +3302,66 @@ public class GameController : MonoBehaviour {
 		
 		if(stageInfo.type == StageType.defense) {
 			if(GlobalManager.tutorialList[0] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[0])) as GameObject;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[0]));
 				CameraMoveWithArrowTutorial onlyOne = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
 				tutorialContoller[0] = onlyOne;
 				tutorialGo.SetActiveRecursively(false);
 			}
 			if(GlobalManager.tutorialList[3] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[3])) as GameObject;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[3]));
 				CameraMoveWithArrowTutorial onlyOne = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
 				tutorialContoller[3] = onlyOne;
 				tutorialGo.SetActiveRecursively(false);
 			}
 		}else if(stageInfo.type == StageType.survive) {
 			if(GlobalManager.tutorialList[5] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[5])) as GameObject;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[5]));
 				WithArrowTutorial onlyOne = tutorialGo.GetComponent<WithArrowTutorial>();
 				tutorialContoller[5] = onlyOne;
 				tutorialGo.SetActiveRecursively(false);
 			}
 		}else if(stageInfo.type == StageType.convoy) {
 			if(GlobalManager.tutorialList[6] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[6])) as GameObject;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[6]));
 				CameraMoveWithArrowTutorial onlyOne = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
 				tutorialContoller[6] = onlyOne;
 				tutorialGo.SetActiveRecursively(false);
 			}
 			if(GlobalManager.tutorialList[7] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[7])) as GameObject;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[7]));
 				CameraMoveWithArrowTutorial onlyOne = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
 				tutorialContoller[7] = onlyOne;
 				tutorialGo.SetActiveRecursively(false);
 			}
 		}else if(stageInfo.type == StageType.collection) {
 			if(GlobalManager.tutorialList[8] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[8])) as GameObject;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[8]));
 				NormalTutorial onlyOne = tutorialGo.GetComponent<NormalTutorial>();
 				tutorialContoller[8] = onlyOne;
 				tutorialGo.SetActiveRecursively(false);
 			}
 			if(GlobalManager.tutorialList[9] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[9])) as GameObject;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[9]));
 				NormalTutorial onlyOne = tutorialGo.GetComponent<NormalTutorial>();
 				tutorialContoller[9] = onlyOne;
 				tutorialGo.SetActiveRecursively(false);
 			}
 			if(GlobalManager.tutorialList[10] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[10])) as GameObject;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[10]));
 				NormalTutorial onlyOne = tutorialGo.GetComponent<NormalTutorial>();
 				tutorialContoller[10] = onlyOne;
 				tutorialGo.SetActiveRecursively(false);
 			}
 		}else if(stageInfo.type == StageType.timing) {
 			if(GlobalManager.tutorialList[11] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[11])) as GameObject;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[11]));
 				NormalTutorial onlyOne = tutorialGo.GetComponent<NormalTutorial>();
 				tutorialContoller[11] = onlyOne;
 				tutorialGo.SetActiveRecursively(false);
 			}
 		}else if(stageInfo.type == StageType.boss) {
 			if(GlobalManager.tutorialList[12] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[12])) as GameObject;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[12]));
 				NormalTutorial onlyOne = tutorialGo.GetComponent<NormalTutorial>();
 				tutorialContoller[12] = onlyOne;
 				tutorialGo.SetActiveRecursively(false);
@@ -3369,7 +3369,7 @@ public class GameController : MonoBehaviour {
 		}
 		
 		if(GlobalManager.tutorialList[1] == false && GlobalManager.selectedStage == 0) {
-			GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[1])) as GameObject;
+			GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[1]));
 			OperationTutorial onlyOne = tutorialGo.GetComponent<OperationTutorial>();
 			onlyOne.pc = pc;
 			onlyOne.leftJoystick = joystickLeft;
@@ -3380,13 +3380,13 @@ public class GameController : MonoBehaviour {
 		}
 		
 		if(GlobalManager.tutorialList[2] == false) {
-			GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[2])) as GameObject;
+			GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[2]));
 			WithArrowTutorial onlyOne = tutorialGo.GetComponent<WithArrowTutorial>();
 			tutorialContoller[2] = onlyOne;
 			tutorialGo.SetActiveRecursively(false);
 		}
 		if(GlobalManager.tutorialList[4] == false) {
-			GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[4])) as GameObject;
+			GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[4]));
 			WithArrowTutorial onlyOne = tutorialGo.GetComponent<WithArrowTutorial>();
 			tutorialContoller[4] = onlyOne;
 			tutorialGo.SetActiveRecursively(false);
