@@ -2461,13 +2461,13 @@ public class GameController : MonoBehaviour {
 				freePos.z >= downSouth &&
 				sceneMap[(int)freePos.x + (int)gameWidth, (int)freePos.z + (int)gameHeight] == false) {
 				if(GlobalManager.selectedStageIsEndless) {
-					bool flag = true;
-					for(int i = 0; i < weaponChangePos.Count && flag == true; i ++) {
+					bool clearOfWeapons = true;
+					for(int i = 0; i < weaponChangePos.Count && clearOfWeapons == true; i ++) {
 						if(Mathf.Abs(freePos.x - weaponChangePos[i].x) <= 3.0f || Mathf.Abs(freePos.z - weaponChangePos[i].z) <= 3.0f) {
-							flag = false;
+							clearOfWeapons = false;
 						}
 					}
-					if(flag) {
+					if(clearOfWeapons) {
 						break;
 					}
 					retry ++;
