@@ -1970,7 +1970,7 @@ public class GameController : MonoBehaviour {
 					if(i == 4) {
 						dest = stageInfo.refreshPos[i - 1];
 					}
-					SetIndicatorTransform(dangerIndicatorList[i], dest, MAX_WIN_COIN_AMOUNT);
+					SetIndicatorTransform(dangerIndicatorList[i], dest, 100);
 					
 					if(dangerIndicatorList[i].isVisible == false) {
 						dangerIndicatorList[i].SetVisible(true);
@@ -2001,7 +2001,7 @@ public class GameController : MonoBehaviour {
 							dangerGUITextureIndicator.displayTime = curTime;
 						}
 					}
-					SetGUIIndicatorPosition(dangerGUITextureIndicator, dest, MAX_WIN_COIN_AMOUNT);
+					SetGUIIndicatorPosition(dangerGUITextureIndicator, dest, 100);
 					
 					if(dangerGUITextureIndicator.isVisible == false) {
 						dangerGUITextureIndicator.isVisible = true;
