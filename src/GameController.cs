@@ -3303,92 +3303,92 @@ public class GameController : MonoBehaviour {
 		if(stageInfo.type == StageType.defense) {
 			if(GlobalManager.tutorialList[0] == false) {
 				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[0]));
-				CameraMoveWithArrowTutorial onlyOne = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
-				tutorialContoller[0] = onlyOne;
+				CameraMoveWithArrowTutorial tutorial = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
+				tutorialContoller[0] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 			if(GlobalManager.tutorialList[3] == false) {
 				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[3]));
-				CameraMoveWithArrowTutorial onlyOne = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
-				tutorialContoller[3] = onlyOne;
+				CameraMoveWithArrowTutorial tutorial = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
+				tutorialContoller[3] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 		}else if(stageInfo.type == StageType.survive) {
 			if(GlobalManager.tutorialList[5] == false) {
 				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[5]));
-				WithArrowTutorial onlyOne = tutorialGo.GetComponent<WithArrowTutorial>();
-				tutorialContoller[5] = onlyOne;
+				WithArrowTutorial tutorial = tutorialGo.GetComponent<WithArrowTutorial>();
+				tutorialContoller[5] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 		}else if(stageInfo.type == StageType.convoy) {
 			if(GlobalManager.tutorialList[6] == false) {
 				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[6]));
-				CameraMoveWithArrowTutorial onlyOne = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
-				tutorialContoller[6] = onlyOne;
+				CameraMoveWithArrowTutorial tutorial = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
+				tutorialContoller[6] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 			if(GlobalManager.tutorialList[7] == false) {
 				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[7]));
-				CameraMoveWithArrowTutorial onlyOne = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
-				tutorialContoller[7] = onlyOne;
+				CameraMoveWithArrowTutorial tutorial = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
+				tutorialContoller[7] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 		}else if(stageInfo.type == StageType.collection) {
 			if(GlobalManager.tutorialList[8] == false) {
 				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[8]));
-				NormalTutorial onlyOne = tutorialGo.GetComponent<NormalTutorial>();
-				tutorialContoller[8] = onlyOne;
+				NormalTutorial tutorial = tutorialGo.GetComponent<NormalTutorial>();
+				tutorialContoller[8] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 			if(GlobalManager.tutorialList[9] == false) {
 				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[9]));
-				NormalTutorial onlyOne = tutorialGo.GetComponent<NormalTutorial>();
-				tutorialContoller[9] = onlyOne;
+				NormalTutorial tutorial = tutorialGo.GetComponent<NormalTutorial>();
+				tutorialContoller[9] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 			if(GlobalManager.tutorialList[10] == false) {
 				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[10]));
-				NormalTutorial onlyOne = tutorialGo.GetComponent<NormalTutorial>();
-				tutorialContoller[10] = onlyOne;
+				NormalTutorial tutorial = tutorialGo.GetComponent<NormalTutorial>();
+				tutorialContoller[10] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 		}else if(stageInfo.type == StageType.timing) {
 			if(GlobalManager.tutorialList[11] == false) {
 				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[11]));
-				NormalTutorial onlyOne = tutorialGo.GetComponent<NormalTutorial>();
-				tutorialContoller[11] = onlyOne;
+				NormalTutorial tutorial = tutorialGo.GetComponent<NormalTutorial>();
+				tutorialContoller[11] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 		}else if(stageInfo.type == StageType.boss) {
 			if(GlobalManager.tutorialList[12] == false) {
 				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[12]));
-				NormalTutorial onlyOne = tutorialGo.GetComponent<NormalTutorial>();
-				tutorialContoller[12] = onlyOne;
+				NormalTutorial tutorial = tutorialGo.GetComponent<NormalTutorial>();
+				tutorialContoller[12] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 		}
 		
 		if(GlobalManager.tutorialList[1] == false && GlobalManager.selectedStage == 0) {
 			GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[1]));
-			OperationTutorial onlyOne = tutorialGo.GetComponent<OperationTutorial>();
-			onlyOne.pc = pc;
-			onlyOne.leftJoystick = joystickLeft;
-			onlyOne.rightJoystick = joystickRight;
-			onlyOne.gameButtonController = gameButtonController;
-			tutorialContoller[1] = onlyOne;
+			OperationTutorial tutorial = tutorialGo.GetComponent<OperationTutorial>();
+			tutorial.pc = pc;
+			tutorial.leftJoystick = joystickLeft;
+			tutorial.rightJoystick = joystickRight;
+			tutorial.gameButtonController = gameButtonController;
+			tutorialContoller[1] = tutorial;
 			tutorialGo.SetActiveRecursively(false);
 		}
 		
 		if(GlobalManager.tutorialList[2] == false) {
 			GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[2]));
-			WithArrowTutorial onlyOne = tutorialGo.GetComponent<WithArrowTutorial>();
-			tutorialContoller[2] = onlyOne;
+			WithArrowTutorial tutorial = tutorialGo.GetComponent<WithArrowTutorial>();
+			tutorialContoller[2] = tutorial;
 			tutorialGo.SetActiveRecursively(false);
 		}
 		if(GlobalManager.tutorialList[4] == false) {
 			GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[4]));
-			WithArrowTutorial onlyOne = tutorialGo.GetComponent<WithArrowTutorial>();
-			tutorialContoller[4] = onlyOne;
+			WithArrowTutorial tutorial = tutorialGo.GetComponent<WithArrowTutorial>();
+			tutorialContoller[4] = tutorial;
 			tutorialGo.SetActiveRecursively(false);
 		}
 	}
