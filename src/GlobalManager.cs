@@ -276,57 +276,57 @@ public static class GlobalManager
          stageInfo.missionPrepare = new string[3];
          stageInfo.missionPause = new string[3];
          stageInfo.missionFinish = new string[3];
-         string[] errorMission = new string[3];
+         string[] missionText = new string[3];
          if (!isEndless)
          {
-             for (int i0 = 0; i0 < 3; i0++)
+             for (int i = 0; i < 3; i++)
              {
-                 //Set up i1
-                 int i1 = 0;
-                 if (i0 == 0)
-                     i1 = (int)stageInfo.type;
+                 //Set up bonusIndex
+                 int bonusIndex = 0;
+                 if (i == 0)
+                     bonusIndex = (int)stageInfo.type;
                  else
-                     i1 = stageInfo.evaluate[i0 - 1];
-                 errorMission[i0] = "";
-                 errorMission[i0] += bonus[i1].first;
+                     bonusIndex = stageInfo.evaluate[i - 1];
+                 missionText[i] = "";
+                 missionText[i] += bonus[bonusIndex].first;
 
-                 //Judge the data i2
-                 int i2 = stageInfo.limit;
-                 if (i0 != 0)
-                     i2 = stageInfo.bonus[i0 - 1];
-                 switch (i1)
+                 //Judge the data missionValue
+                 int missionValue = stageInfo.limit;
+                 if (i != 0)
+                     missionValue = stageInfo.bonus[i - 1];
+                 switch (bonusIndex)
                  {
                      case 0:
                      case 1:
                      case 9:
-                         errorMission[i0] += (i2 / GlobalManager.MAX_LEVEL_AMOUNT) + ":" + (i2 % GlobalManager.MAX_LEVEL_AMOUNT).ToString("D2");
+                         missionText[i] += (missionValue / 60) + ":" + (missionValue % 60).ToString("D2");
                          break;
                      case 4:
                      case 8:
                      case 10:
-                         errorMission[i0] += i2;
+                         missionText[i] += missionValue;
                          break;
                      case 6:
                      case 7:
-                         errorMission[i0] += i2 + "%";
+                         missionText[i] += missionValue + "%";
                          break;
                  }
-                 errorMission[i0] += bonus[i1].second;
+                 missionText[i] += bonus[bonusIndex].second;
              }
          }
          else
          {
-             errorMission[0] = ENDLESS_MISSION_0;
-             errorMission[1] = ENDLESS_MISSION_1;
-             errorMission[2] = ENDLESS_MISSION_2;
+             missionText[0] = ENDLESS_MISSION_0;
+             missionText[1] = ENDLESS_MISSION_1;
+             missionText[2] = ENDLESS_MISSION_2;
          }
 
-         for (int i0 = 0; i0 < 3; i0++)
+         for (int i = 0; i < 3; i++)
          {
-             string[] fenge = errorMission[i0].Split(new char[] { '`' });
-             stageInfo.missionPrepare[i0] = fenge[0] + "\n" + fenge[1] + fenge[2] + fenge[3];
-             stageInfo.missionPause[i0] = fenge[0] + fenge[1] + "\n" + fenge[2] + fenge[3];
-             stageInfo.missionFinish[i0] = fenge[0] + fenge[1] + fenge[2] + "\n" + fenge[3];
+             string[] fenge = missionText[i].Split(new char[] { '`' });
+             stageInfo.missionPrepare[i] = fenge[0] + "\n" + fenge[1] + fenge[2] + fenge[3];
+             stageInfo.missionPause[i] = fenge[0] + fenge[1] + "\n" + fenge[2] + fenge[3];
+             stageInfo.missionFinish[i] = fenge[0] + fenge[1] + fenge[2] + "\n" + fenge[3];
          }
 
 		lastSelectedStage = index;
