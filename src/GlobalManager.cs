@@ -514,7 +514,7 @@ public static class GlobalManager
     {
 		if (index < GlobalManager.MAX_LEVEL_AMOUNT && !isEndless)
         {
-            if (stageLevel[index] > 7)
+            if (stageLevel[index] > MAX_STAGE_LEVEL)
                 stageLevel[index] = 0;
 			return stageLevel[index];
         }
