@@ -270,8 +270,7 @@ public static class ReadInfo
         StaticObject so = new StaticObject();
         so.prefabName = tokens[0];
         so.position = readVector(tokens[1].Trim());
-        Vector3 vector = readVector(tokens[2].Trim());
-        so.rotation = Quaternion.Euler(vector);
+        so.rotation = Quaternion.Euler(readVector(tokens[2].Trim()));
         if (!float.TryParse(tokens[3], NumberStyles.Float, CultureInfo.InvariantCulture, out so.health))
         {
             so.health = 100.0f;
