@@ -553,7 +553,7 @@ public static class ReadInfo
             line++;
             return line;
         }
-        List<int> bonus = new List<int>();
+        List<int> bonusMoney = new List<int>();
 
         string[] list = token.Split(' ');
         for (int i = 0; i < list.Length; ++i)
@@ -563,9 +563,9 @@ public static class ReadInfo
             {
                 temp = 0;
             }
-            bonus.Add(temp);
+            bonusMoney.Add(temp);
         }
-        si.bonusMoney = bonus;
+        si.bonusMoney = bonusMoney;
         line += 2;
         return line;
     }
@@ -584,7 +584,7 @@ public static class ReadInfo
             line++;
             return line;
         }
-        List<int> bonus = new List<int>();
+        List<int> attributeIndex = new List<int>();
 
         string[] list = token.Split(' ');
         for (int i = 0; i < list.Length; ++i)
@@ -594,9 +594,9 @@ public static class ReadInfo
             {
                 temp = 0;
             }
-            bonus.Add(temp);
+            attributeIndex.Add(temp);
         }
-        si.attributeIndex = bonus;
+        si.attributeIndex = attributeIndex;
         line += 2;
         return line;
     }
