@@ -785,7 +785,7 @@ public class GameController : MonoBehaviour {
 				npcGUITextureIndicator.SetTexture(4);
 			}
 			else{
-				GameObject go = (GameObject)Instantiate(Resources.Load("WeaponIndicator")) as GameObject;
+				GameObject go = (GameObject)Instantiate(Resources.Load("WeaponIndicator"));
 				weaponIndicator = go.GetComponent<ArrowIndicatorController>();
 			}
 		}
@@ -1293,8 +1293,8 @@ public class GameController : MonoBehaviour {
 			Spawner.Spawn(staticObjects[4], nodeList[nodeList.Count - 1].position, Quaternion.identity)
 				.GetComponent<HintLightAnimate>().ChangeDestMat();
 			
-			GameObject ori = (GameObject)Resources.Load("Health Particle") as GameObject;
-			GameObject go = (GameObject)Instantiate(ori) as GameObject;
+			GameObject ori = (GameObject)Resources.Load("Health Particle");
+			GameObject go = (GameObject)Instantiate(ori);
 			npcController.SetHealtParticle(go.GetComponent<ParticleSystem>());
 		}
 		
@@ -1970,7 +1970,7 @@ public class GameController : MonoBehaviour {
 					if(i == 4) {
 						dest = stageInfo.refreshPos[i - 1];
 					}
-					SetIndicatorTransform(dangerIndicatorList[i], dest, MAX_WIN_COIN_AMOUNT);
+					SetIndicatorTransform(dangerIndicatorList[i], dest, 100);
 					
 					if(dangerIndicatorList[i].isVisible == false) {
 						dangerIndicatorList[i].SetVisible(true);
@@ -2001,7 +2001,7 @@ public class GameController : MonoBehaviour {
 							dangerGUITextureIndicator.displayTime = curTime;
 						}
 					}
-					SetGUIIndicatorPosition(dangerGUITextureIndicator, dest, MAX_WIN_COIN_AMOUNT);
+					SetGUIIndicatorPosition(dangerGUITextureIndicator, dest, 100);
 					
 					if(dangerGUITextureIndicator.isVisible == false) {
 						dangerGUITextureIndicator.isVisible = true;
@@ -2461,13 +2461,13 @@ public class GameController : MonoBehaviour {
 				freePos.z >= downSouth &&
 				sceneMap[(int)freePos.x + (int)gameWidth, (int)freePos.z + (int)gameHeight] == false) {
 				if(GlobalManager.selectedStageIsEndless) {
-					bool flag = true;
-					for(int i = 0; i < weaponChangePos.Count && flag == true; i ++) {
+					bool clearOfWeapons = true;
+					for(int i = 0; i < weaponChangePos.Count && clearOfWeapons == true; i ++) {
 						if(Mathf.Abs(freePos.x - weaponChangePos[i].x) <= 3.0f || Mathf.Abs(freePos.z - weaponChangePos[i].z) <= 3.0f) {
-							flag = false;
+							clearOfWeapons = false;
 						}
 					}
-					if(flag) {
+					if(clearOfWeapons) {
 						break;
 					}
 					retry ++;
@@ -3302,93 +3302,93 @@ public class GameController : MonoBehaviour {
 		
 		if(stageInfo.type == StageType.defense) {
 			if(GlobalManager.tutorialList[0] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[0])) as GameObject;
-				CameraMoveWithArrowTutorial onlyOne = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
-				tutorialContoller[0] = onlyOne;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[0]));
+				CameraMoveWithArrowTutorial tutorial = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
+				tutorialContoller[0] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 			if(GlobalManager.tutorialList[3] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[3])) as GameObject;
-				CameraMoveWithArrowTutorial onlyOne = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
-				tutorialContoller[3] = onlyOne;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[3]));
+				CameraMoveWithArrowTutorial tutorial = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
+				tutorialContoller[3] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 		}else if(stageInfo.type == StageType.survive) {
 			if(GlobalManager.tutorialList[5] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[5])) as GameObject;
-				WithArrowTutorial onlyOne = tutorialGo.GetComponent<WithArrowTutorial>();
-				tutorialContoller[5] = onlyOne;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[5]));
+				WithArrowTutorial tutorial = tutorialGo.GetComponent<WithArrowTutorial>();
+				tutorialContoller[5] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 		}else if(stageInfo.type == StageType.convoy) {
 			if(GlobalManager.tutorialList[6] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[6])) as GameObject;
-				CameraMoveWithArrowTutorial onlyOne = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
-				tutorialContoller[6] = onlyOne;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[6]));
+				CameraMoveWithArrowTutorial tutorial = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
+				tutorialContoller[6] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 			if(GlobalManager.tutorialList[7] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[7])) as GameObject;
-				CameraMoveWithArrowTutorial onlyOne = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
-				tutorialContoller[7] = onlyOne;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[7]));
+				CameraMoveWithArrowTutorial tutorial = tutorialGo.GetComponent<CameraMoveWithArrowTutorial>();
+				tutorialContoller[7] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 		}else if(stageInfo.type == StageType.collection) {
 			if(GlobalManager.tutorialList[8] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[8])) as GameObject;
-				NormalTutorial onlyOne = tutorialGo.GetComponent<NormalTutorial>();
-				tutorialContoller[8] = onlyOne;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[8]));
+				NormalTutorial tutorial = tutorialGo.GetComponent<NormalTutorial>();
+				tutorialContoller[8] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 			if(GlobalManager.tutorialList[9] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[9])) as GameObject;
-				NormalTutorial onlyOne = tutorialGo.GetComponent<NormalTutorial>();
-				tutorialContoller[9] = onlyOne;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[9]));
+				NormalTutorial tutorial = tutorialGo.GetComponent<NormalTutorial>();
+				tutorialContoller[9] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 			if(GlobalManager.tutorialList[10] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[10])) as GameObject;
-				NormalTutorial onlyOne = tutorialGo.GetComponent<NormalTutorial>();
-				tutorialContoller[10] = onlyOne;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[10]));
+				NormalTutorial tutorial = tutorialGo.GetComponent<NormalTutorial>();
+				tutorialContoller[10] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 		}else if(stageInfo.type == StageType.timing) {
 			if(GlobalManager.tutorialList[11] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[11])) as GameObject;
-				NormalTutorial onlyOne = tutorialGo.GetComponent<NormalTutorial>();
-				tutorialContoller[11] = onlyOne;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[11]));
+				NormalTutorial tutorial = tutorialGo.GetComponent<NormalTutorial>();
+				tutorialContoller[11] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 		}else if(stageInfo.type == StageType.boss) {
 			if(GlobalManager.tutorialList[12] == false) {
-				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[12])) as GameObject;
-				NormalTutorial onlyOne = tutorialGo.GetComponent<NormalTutorial>();
-				tutorialContoller[12] = onlyOne;
+				GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[12]));
+				NormalTutorial tutorial = tutorialGo.GetComponent<NormalTutorial>();
+				tutorialContoller[12] = tutorial;
 				tutorialGo.SetActiveRecursively(false);
 			}
 		}
 		
 		if(GlobalManager.tutorialList[1] == false && GlobalManager.selectedStage == 0) {
-			GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[1])) as GameObject;
-			OperationTutorial onlyOne = tutorialGo.GetComponent<OperationTutorial>();
-			onlyOne.pc = pc;
-			onlyOne.leftJoystick = joystickLeft;
-			onlyOne.rightJoystick = joystickRight;
-			onlyOne.gameButtonController = gameButtonController;
-			tutorialContoller[1] = onlyOne;
+			GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[1]));
+			OperationTutorial tutorial = tutorialGo.GetComponent<OperationTutorial>();
+			tutorial.pc = pc;
+			tutorial.leftJoystick = joystickLeft;
+			tutorial.rightJoystick = joystickRight;
+			tutorial.gameButtonController = gameButtonController;
+			tutorialContoller[1] = tutorial;
 			tutorialGo.SetActiveRecursively(false);
 		}
 		
 		if(GlobalManager.tutorialList[2] == false) {
-			GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[2])) as GameObject;
-			WithArrowTutorial onlyOne = tutorialGo.GetComponent<WithArrowTutorial>();
-			tutorialContoller[2] = onlyOne;
+			GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[2]));
+			WithArrowTutorial tutorial = tutorialGo.GetComponent<WithArrowTutorial>();
+			tutorialContoller[2] = tutorial;
 			tutorialGo.SetActiveRecursively(false);
 		}
 		if(GlobalManager.tutorialList[4] == false) {
-			GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[4])) as GameObject;
-			WithArrowTutorial onlyOne = tutorialGo.GetComponent<WithArrowTutorial>();
-			tutorialContoller[4] = onlyOne;
+			GameObject tutorialGo = (GameObject)Instantiate(Resources.Load(GlobalManager.tutorialPrefabName[4]));
+			WithArrowTutorial tutorial = tutorialGo.GetComponent<WithArrowTutorial>();
+			tutorialContoller[4] = tutorial;
 			tutorialGo.SetActiveRecursively(false);
 		}
 	}

@@ -270,8 +270,7 @@ public static class ReadInfo
         StaticObject so = new StaticObject();
         so.prefabName = tokens[0];
         so.position = readVector(tokens[1].Trim());
-        Vector3 vector = readVector(tokens[2].Trim());
-        so.rotation = Quaternion.Euler(vector);
+        so.rotation = Quaternion.Euler(readVector(tokens[2].Trim()));
         if (!float.TryParse(tokens[3], NumberStyles.Float, CultureInfo.InvariantCulture, out so.health))
         {
             so.health = 100.0f;
@@ -554,7 +553,7 @@ public static class ReadInfo
             line++;
             return line;
         }
-        List<int> bonus = new List<int>();
+        List<int> bonusMoney = new List<int>();
 
         string[] list = token.Split(' ');
         for (int i = 0; i < list.Length; ++i)
@@ -564,9 +563,9 @@ public static class ReadInfo
             {
                 temp = 0;
             }
-            bonus.Add(temp);
+            bonusMoney.Add(temp);
         }
-        si.bonusMoney = bonus;
+        si.bonusMoney = bonusMoney;
         line += 2;
         return line;
     }
@@ -585,7 +584,7 @@ public static class ReadInfo
             line++;
             return line;
         }
-        List<int> bonus = new List<int>();
+        List<int> attributeIndex = new List<int>();
 
         string[] list = token.Split(' ');
         for (int i = 0; i < list.Length; ++i)
@@ -595,9 +594,9 @@ public static class ReadInfo
             {
                 temp = 0;
             }
-            bonus.Add(temp);
+            attributeIndex.Add(temp);
         }
-        si.attributeIndex = bonus;
+        si.attributeIndex = attributeIndex;
         line += 2;
         return line;
     }
