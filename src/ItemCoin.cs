@@ -106,7 +106,7 @@ public class ItemCoin : MonoBehaviour
             // the coin lands.
             base.collider.enabled = true;
         }
-        else if (Time.time - this.startTime > 25f)
+        else if (Time.time - this.startTime > DISAPPEAR_TIME)
         {
             // Reached only with the collider already on, because the branch above catches the
             // disabled case; removal comes 25 s after spawn.
@@ -128,9 +128,9 @@ public class ItemCoin : MonoBehaviour
 
     public void SetValue(int moneyValue)
     {
-        // For example, moneyValue 100 draws num in 0–49, giving a score from 76 to 125; moneyValue
+        // For example, moneyValue 100 draws spread in 0–49, giving a score from 76 to 125; moneyValue
         // 0 gives a score of 1.
-        int num = UnityEngine.Random.Range(0, moneyValue / 2);
-        this.score = moneyValue + num - moneyValue / 4 + 1;
+        int spread = UnityEngine.Random.Range(0, moneyValue / 2);
+        this.score = moneyValue + spread - moneyValue / 4 + 1;
     }
 }

@@ -61,8 +61,8 @@ public class ItemGold : MonoBehaviour
 
     public void SetValue(int moneyValue)
     {
-        // For example, moneyValue 60 draws num in 0–19, so the score is 51 to 70.
-        int num = UnityEngine.Random.Range(0, moneyValue / 3);
-        this.score = moneyValue + num - moneyValue / 6 + 1;
+        // For example, moneyValue 60 draws spread in 0–19, so the score is 51 to 70.
+        int spread = UnityEngine.Random.Range(0, moneyValue / 3);
+        this.score = moneyValue + spread - moneyValue / 6 + 1;
     }
 }
