@@ -23,7 +23,7 @@ public class Path {
 	private int searchedNodes;
 	private BinaryHeapM heap = new BinaryHeapM(128);
 	List<Node> closeList = new List<Node>();
-	private int cnt;
+	private int stepCount;
 	
 	public Path() {
 		Reset();
@@ -126,11 +126,11 @@ public class Path {
 		PushNode(currentNode);
 		currentNode.open = true;
 		state = PathState.Processing;
-		cnt=0;
+		stepCount=0;
 	}
 	
 	public void CalculateStep(long targetTick) {
-		cnt++;
+		stepCount++;
 		Grid grid = AstarPath.active.grid;
 		int counter = 0;
 
@@ -214,7 +214,7 @@ public class Path {
 			pathPoints = PathListPool.GetPathList();
 			pathPoints.points[0] = -Vector3.up;
 			// set a limit
-			if ((float)length > pathPoints.points.Length * 1.5f) {
+			if (length > pathPoints.points.Length * 1.5f) {
 				for (int i=0; i<(length - pathPoints.points.Length * 1.5f); i++) {
 					if (currentNode == null)
 						break;
