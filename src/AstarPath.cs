@@ -50,8 +50,8 @@ public class AstarPath : MonoBehaviour {
 		}
 		if (path.pathState==PathState.Processing)
 		{
-			long tickNow = System.DateTime.UtcNow.Ticks + (long)(Time.deltaTime*100);
-			path.CalculateStep(tickNow);
+			long targetTick = System.DateTime.UtcNow.Ticks + (long)(Time.deltaTime*100);
+			path.CalculateStep(targetTick);
 		}
 		if (path.pathState==PathState.Returned)
 			path.Reset();
