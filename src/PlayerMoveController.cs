@@ -149,8 +149,7 @@ public class PlayerMoveController : MonoBehaviour
 			
 			if (!GameController.GetInstance().autoAim)
             {
-				Vector3 mPos = Input.mousePosition;
-				var mWorldPos = ScreenPointToWorldPointOnPlane(mPos, playerMovementPlane, mainCamera);
+				var mWorldPos = ScreenPointToWorldPointOnPlane(Input.mousePosition, playerMovementPlane, mainCamera);
 				
 				// The aim point minus the character position, flattened to y = 0. Example: the
 				// mouse hits (5,1,2) with the character at (2,0,2), giving a facing of (3,0,0).
