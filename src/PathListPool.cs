@@ -41,20 +41,20 @@ public static class PathListPool
 	{
 		lock (pool)
 		{
-			PathPoints c ;
+			PathPoints pathList ;
 			if (pool.Count > 0)
             {
-				c = pool.Pop ();
+				pathList = pool.Pop ();
 			}
             else
             {
-				c = new PathPoints();
+				pathList = new PathPoints();
 				
 				totalCreated++;
 			}
 			
-			c.recycled = false;
-			return c;
+			pathList.recycled = false;
+			return pathList;
 		}
 	}
 }

@@ -33,11 +33,11 @@ public class Spawner : MonoBehaviour
 		activeCachedObjects = new Hashtable(capacity);
     }
     
-    public static int GetCacheAmount(GameObject obj)
+    public static int GetCacheAmount(GameObject prefab)
     {
         for (int i = 0; i < spawner.caches.Length; i++)
         {
-            if (spawner.caches[i].prefab == obj)
+            if (spawner.caches[i].prefab == prefab)
             {
                 return spawner.caches[i].cacheSize;
             }
@@ -48,7 +48,7 @@ public class Spawner : MonoBehaviour
 
     public static GameObject Spawn(GameObject prefab, Vector3 position,Quaternion rotation)
     {
-        ObjectCache c = null;
+        ObjectCache cache = null;
         if (spawner)
         {
             // Find the pool this prefab is from
@@ -58,17 +58,17 @@ public class Spawner : MonoBehaviour
                 // last one is used.
                 if (spawner.caches[i].prefab == prefab)
                 {
-                    c = spawner.caches[i];
+                    cache = spawner.caches[i];
                 }
             }
         }
         // Original object, spawn it first, then cache it
-        if (c == null)
+        if (cache == null)
         {
             return Instantiate(prefab, position, rotation) as GameObject;
         }
 
-        GameObject g = c.GetNextObjectInCache();
+        GameObject g = cache.GetNextObjectInCache();
         g.transform.position = position;
         g.transform.rotation = rotation;
         g.SetActiveRecursively(true);
@@ -82,7 +82,7 @@ public class Spawner : MonoBehaviour
     public static GameObject Spawn(GameObject prefab, Vector3 position)
     {
 		
-        ObjectCache c = null;
+        ObjectCache cache = null;
         if (spawner)
         {
             // Find the pool this prefab is from
@@ -90,17 +90,17 @@ public class Spawner : MonoBehaviour
             {
                 if (spawner.caches[i].prefab == prefab)
                 {
-                    c = spawner.caches[i];
+                    cache = spawner.caches[i];
                 }
             }
         }
         // Original object, spawn it first, then cache it
-        if (c == null)
+        if (cache == null)
         {
             return Instantiate(prefab, position, Quaternion.identity) as GameObject;
         }
 
-        GameObject g = c.GetNextObjectInCache();
+        GameObject g = cache.GetNextObjectInCache();
         // This overload leaves a reused object's rotation as it was when it was last active, while
         // fresh copies get the identity rotation.
         g.transform.position = position;
