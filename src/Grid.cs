@@ -45,9 +45,9 @@ public class Grid {
 	private bool checkPosition(Vector3 position) {
 		// The cast truncates toward zero, so with width 40 an x of -3.7 becomes -3 and cell 17,
 		// and both -0.5 and 0.5 land in cell 20.
-		int xx = (int)position.x + halfWidth;
-		int yy = (int)position.z + halfHeight;
-		return ((xx>=0 && xx<width) && (yy>=0 && yy<height));
+		int cellX = (int)position.x + halfWidth;
+		int cellY = (int)position.z + halfHeight;
+		return ((cellX>=0 && cellX<width) && (cellY>=0 && cellY<height));
 	}
 	
 	public Node GetNode(Vector3 position) {
@@ -108,11 +108,11 @@ public class Grid {
 	}
 	
 	public Vector3 GetVector(Node node) {
-		float temp = 0;
+		float pointHeight = 0;
 		// Sets the point's height to 41.4 when onTop is set, otherwise to zero.
 		if (onTop == true)
-			temp = 41.4f;
-		return new Vector3(node.x - halfWidth, temp, node.y - halfHeight);
+			pointHeight = 41.4f;
+		return new Vector3(node.x - halfWidth, pointHeight, node.y - halfHeight);
 	}
 	
 	public void SetUnwalkableNode(Vector3 position) {
@@ -140,19 +140,19 @@ public class Grid {
 	}
 	
 	public void SetUnwalkableNode(GameObject door) {
-		Collider[] cs = door.GetComponentsInChildren<Collider>();
-		for (int i=0; i<cs.Length; i++) {
-			if (cs[i].GetType() == typeof(BoxCollider)) {		// only BoxCollider
+		Collider[] colliders = door.GetComponentsInChildren<Collider>();
+		for (int i=0; i<colliders.Length; i++) {
+			if (colliders[i].GetType() == typeof(BoxCollider)) {		// only BoxCollider
 				// the door need be set door height = 20
-				Vector3 pos = cs[i].bounds.center;
+				Vector3 pos = colliders[i].bounds.center;
 				// Colliders centred above height 20 are taken only by the top grid and those below
 				// only by the ground grid.
 				if ((pos.y > 20 && onTop==false) 
 					|| (pos.y < 20 && onTop==true)) 
 					continue;
 				
-				Vector3 size = cs[i].bounds.size;
-				BoxCollider boxCollider = (BoxCollider)cs[i];
+				Vector3 size = colliders[i].bounds.size;
+				BoxCollider boxCollider = (BoxCollider)colliders[i];
 				Bounds bounds = new Bounds(boxCollider.center, boxCollider.size);
 				// The scan covers twice the collider's world extent around its centre. Each cell
 				// is tested at its own point and at four half-unit diagonal offsets in the
@@ -163,9 +163,9 @@ public class Grid {
 						if (onTop == true)
 							worldPos.y += 41.4f;
 						
-						for (int divide=0; divide<5; divide++) {
+						for (int sample=0; sample<5; sample++) {
 							Vector3 offsetedWorldPos = worldPos;
-							switch (divide)
+							switch (sample)
 							{
 							case 0:
 								break;
