@@ -61,8 +61,8 @@ public class BigChest : MonoBehaviour {
 	
 	private GUITexture backgroundBar;
 	private GUITexture foregroundBar;
-	private float itemHealthBarWidth;
-	private float itemHealthBarHeight;
+	private float barWidth;
+	private float barHeight;
 	
 	/// <summary>
 	/// Shared by all chests; every chest's Awake clears both.
@@ -90,18 +90,18 @@ public class BigChest : MonoBehaviour {
 			// centred horizontally on it.
 			Vector3 worldPos = Camera.main.WorldToScreenPoint(transform.position + transform.up * 4);
 			backgroundBar.pixelInset = new Rect(
-				worldPos.x - itemHealthBarWidth/2,
+				worldPos.x - barWidth/2,
 				worldPos.y,
-				itemHealthBarWidth,
-				itemHealthBarHeight
+				barWidth,
+				barHeight
 				);	
 			// The fill is the width times elapsed time over unlockTime; for example, width 100, a
 			// 5 s unlock and 2 s elapsed give 40.
 			foregroundBar.pixelInset = new Rect(
-				worldPos.x - itemHealthBarWidth/2,
+				worldPos.x - barWidth/2,
 				worldPos.y,
-				itemHealthBarWidth * ((Time.time - startUnlockTime)/unlockTime),
-				itemHealthBarHeight
+				barWidth * ((Time.time - startUnlockTime)/unlockTime),
+				barHeight
 				);
 			// Hides the bars and silences the unlock sound while the game is paused or the player
 			// is dead, and brings both back once neither holds; backgroundBar.enabled records
@@ -181,22 +181,22 @@ public class BigChest : MonoBehaviour {
 	
 	private void StartUnlock(){
 		// The bars' current inset size is taken as the bar size that Update keeps afterwards.
-		itemHealthBarWidth = backgroundBar.pixelInset.width;
-		itemHealthBarHeight = backgroundBar.pixelInset.height;
+		barWidth = backgroundBar.pixelInset.width;
+		barHeight = backgroundBar.pixelInset.height;
 		startUnlockTime = Time.time;
 		enabled = true;
 		Vector3 worldPos = Camera.main.WorldToScreenPoint(transform.position + transform.up * 4);
 		backgroundBar.pixelInset = new Rect(
-		worldPos.x - itemHealthBarWidth/2,
+		worldPos.x - barWidth/2,
 				worldPos.y,
-		itemHealthBarWidth,
-		itemHealthBarHeight
+		barWidth,
+		barHeight
 		);	
 		foregroundBar.pixelInset = new Rect(
-		worldPos.x - itemHealthBarWidth/2,
+		worldPos.x - barWidth/2,
 				worldPos.y,
-		itemHealthBarWidth * ((Time.time - startUnlockTime)/unlockTime),
-		itemHealthBarHeight
+		barWidth * ((Time.time - startUnlockTime)/unlockTime),
+		barHeight
 		);	
 		foregroundBar.enabled = true;
 		backgroundBar.enabled = true;
