@@ -284,17 +284,17 @@ public class LevelUpButtonController : ButtonControll {
 		    }
 		}
 		
-		bool isCoin = false; //the isCoin will be used to determine whether the current shop item is coin or not
+		bool isJewel = false; //the isJewel will be used to determine whether the current shop item costs jewels or not
 		this.itemDamgeText.text = shopItem.getDamage; //we update the item dammge according to the selected shop item
 		this.itemDurationText.text = shopItem.getLevelUpDuration; //we update the item duration according to the selected shop item
-		this.itemCostText.text = shopItem.GetLevelUpNeedMoney(out isCoin); //we update the item cost text according to the selected shop item
+		this.itemCostText.text = shopItem.GetLevelUpNeedMoney(out isJewel); //we update the item cost text according to the selected shop item
 		shopItem.ResetText(); //we call the method that will reset the shopitem's text
-		//if the current item is coin or not, we change the texture of the current cost type according to the isCoin variable
-		if(isCoin) {
-			this.itemCostType.texture = this.costTypeTexture[1]; //coin
+		//if the current item costs jewels or not, we change the texture of the current cost type according to the isJewel variable
+		if(isJewel) {
+			this.itemCostType.texture = this.costTypeTexture[1]; //jewel
 		}
 		else {
-			this.itemCostType.texture = this.costTypeTexture[0]; //jewel
+			this.itemCostType.texture = this.costTypeTexture[0]; //coin
 		}
 		 
 		this.SetRectScale(); //we set the rect scale accordingly
@@ -316,8 +316,8 @@ public class LevelUpButtonController : ButtonControll {
 			return;
 		}
 		//we arrange the rect according to the current screenwidth and screenheight
-		this.characterRect = new Rect(characterRect.x * (float)Screen.width / 800f, characterRect.y * (float)Screen.height / 480f, characterRect.width * (float)Screen.width / 800f, characterRect.height * (float)Screen.height / 480f);
-		this.weaponRect = new Rect(weaponRect.x * (float)Screen.width / 800f, weaponRect.y * (float)Screen.height / 480f, weaponRect.width * (float)Screen.width / 800f,weaponRect.height * (float)Screen.height / 480f);
+		this.characterRect = new Rect(characterRect.x * Screen.width / 800f, characterRect.y * Screen.height / 480f, characterRect.width * Screen.width / 800f, characterRect.height * Screen.height / 480f);
+		this.weaponRect = new Rect(weaponRect.x * Screen.width / 800f, weaponRect.y * Screen.height / 480f, weaponRect.width * Screen.width / 800f,weaponRect.height * Screen.height / 480f);
 
 		this.resetted = true; //we set resetted to true
 	}
