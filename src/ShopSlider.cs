@@ -171,7 +171,7 @@ public class ShopSlider : MonoBehaviour
 		}
 		this.state = SlideState.SlideEnd;
 		float target = this.transform.position.x;
-		int totalTime = Mathf.FloorToInt(target);//确定滑动了几页
+		int page = Mathf.FloorToInt(target);//确定滑动了几页
 		float displayment = 0.0f;
 		if(target > 0.0f){
 			displayment = 0.0f;
@@ -180,49 +180,49 @@ public class ShopSlider : MonoBehaviour
 			displayment = -maxPosition;
 		}
 		else if(Mathf.Abs(lastTouchOffset) < MAX_SLIDE_DISTANCE){
-			if(target - totalTime < BOUNDARY_OFFSET){
-				displayment = totalTime;
+			if(target - page < BOUNDARY_OFFSET){
+				displayment = page;
 			}
-			else if(target - totalTime - DELTA_POSITION < BOUNDARY_OFFSET){
-				displayment = totalTime + 0.01f + DELTA_POSITION;
+			else if(target - page - DELTA_POSITION < BOUNDARY_OFFSET){
+				displayment = page + 0.01f + DELTA_POSITION;
 			}
-            else if(target - totalTime - 0.33f * 2 < BOUNDARY_OFFSET){
-                displayment = totalTime + 0.01f + 0.33f * 2;
+            else if(target - page - DELTA_POSITION * 2 < BOUNDARY_OFFSET){
+                displayment = page + 0.01f + DELTA_POSITION * 2;
             }
 			else{
-				displayment = totalTime + 1;
+				displayment = page + 1;
 			}
 		}
 		else{
 			//滑动判定
 			if(lastTouchOffset < 0.0f){
-				totalTime = Mathf.CeilToInt(target);
-				if(totalTime - target < BOUNDARY_OFFSET - 0.055f){
-					displayment = totalTime;
+				page = Mathf.CeilToInt(target);
+				if(page - target < BOUNDARY_OFFSET - 0.055f){
+					displayment = page;
 				}
-				else if(totalTime - target - DELTA_POSITION < 0.0f){
-					displayment = totalTime - DELTA_POSITION;
+				else if(page - target - DELTA_POSITION < 0.0f){
+					displayment = page - DELTA_POSITION;
 				}
-				else if(totalTime - target - 0.33f * 2 < 0.0f){
-					displayment = totalTime - 0.33f * 2;
+				else if(page - target - DELTA_POSITION * 2 < 0.0f){
+					displayment = page - DELTA_POSITION * 2;
 				}
 				else{
-					displayment = totalTime - 1;
+					displayment = page - 1;
 				}
 			}
 			else{
-				totalTime = Mathf.FloorToInt(target);
-				if(target - totalTime < BOUNDARY_OFFSET - 0.055f){
-					displayment = totalTime;
+				page = Mathf.FloorToInt(target);
+				if(target - page < BOUNDARY_OFFSET - 0.055f){
+					displayment = page;
 				}
-				else if(target - totalTime - DELTA_POSITION < 0.0f){
-					displayment = totalTime + 0.01f + DELTA_POSITION;
+				else if(target - page - DELTA_POSITION < 0.0f){
+					displayment = page + 0.01f + DELTA_POSITION;
 				}
-                else if(target - totalTime - 0.33f * 2 < 0.0f){
-                    displayment = totalTime + 0.01f + 0.33f * 2;
+                else if(target - page - DELTA_POSITION * 2 < 0.0f){
+                    displayment = page + 0.01f + DELTA_POSITION * 2;
                 }
 				else{
-					displayment = totalTime + 1;
+					displayment = page + 1;
 				}
 			}
 		}
@@ -349,7 +349,7 @@ public class ShopSlider : MonoBehaviour
 
 	public void Initialize(){
         int offset = (this.shopItemList.Count - 1) / pageItemAmount;
-        this.maxPosition = (offset - 1) + ((shopItemList.Count - offset * pageItemAmount + 1) / 2) * 0.33f + 0.01f;
+        this.maxPosition = (offset - 1) + ((shopItemList.Count - offset * pageItemAmount + 1) / 2) * DELTA_POSITION + 0.01f;
 		for(int i = 0; i < this.shopItemList.Count; i++){
 			switch(shopItemList[i].type){
 			case ShopItemType.Character:
@@ -489,110 +489,110 @@ public class ShopSlider : MonoBehaviour
 		}
 	}
 	
-	private void ShowItemChange(ShopItemButtonController equipedItem){
-		float tempFloat = 0.0f;
-		switch(equipedItem.type)
+	private void ShowItemChange(ShopItemButtonController shopItem){
+		float delta = 0.0f;
+		switch(shopItem.type)
 		{
 		case ShopItemType.Character:
-			tempFloat = equipedItem.GetDamageDelta(this.equipedCharacter.GetDamage());
-			if(Mathf.Abs(tempFloat) < 0.0001){
+			delta = shopItem.GetDamageDelta(this.equipedCharacter.GetDamage());
+			if(Mathf.Abs(delta) < 0.0001){
 				this.damageChange.texture = null;
 			}
-			else if(tempFloat > 0.0f){
+			else if(delta > 0.0f){
 				this.damageChange.texture = this.upTexture;
 			}
-			else if(tempFloat < 0.0f){
+			else if(delta < 0.0f){
 				this.damageChange.texture = this.downTexture;
 			}
 			
-			tempFloat = equipedItem.GetDurationDelta(this.equipedCharacter.GetDuration());
-			if(Mathf.Abs(tempFloat) < 0.0001){
+			delta = shopItem.GetDurationDelta(this.equipedCharacter.GetDuration());
+			if(Mathf.Abs(delta) < 0.0001){
 				this.durationChange.texture = null;
 			}
-			else if(tempFloat > 0.0f){
+			else if(delta > 0.0f){
 				this.durationChange.texture = this.upTexture;
 			}
-			else if(tempFloat < 0.0f){
+			else if(delta < 0.0f){
 				this.durationChange.texture = this.downTexture;
 			}
 			
-			tempFloat = equipedItem.GetExtraDelta(this.equipedCharacter.extra);
-			if(Mathf.Abs(tempFloat) < 0.0001){
+			delta = shopItem.GetExtraDelta(this.equipedCharacter.extra);
+			if(Mathf.Abs(delta) < 0.0001){
 				this.extraChange.texture = null;
 			}
-			else if(tempFloat > 0.0f){
+			else if(delta > 0.0f){
 				this.extraChange.texture = this.upTexture;
 			}
-			else if(tempFloat < 0.0f){
+			else if(delta < 0.0f){
 				this.extraChange.texture = this.downTexture;
 			}
 			
 			break;
 		case ShopItemType.Gun:
-			tempFloat = equipedItem.GetDamageDelta(this.equipedGun.GetDamage());
-			if(Mathf.Abs(tempFloat) < 0.0001){
+			delta = shopItem.GetDamageDelta(this.equipedGun.GetDamage());
+			if(Mathf.Abs(delta) < 0.0001){
 				this.damageChange.texture = null;
 			}
-			else if(tempFloat > 0.0f){
+			else if(delta > 0.0f){
 				this.damageChange.texture = this.upTexture;
 			}
-			else if(tempFloat < 0.0f){
+			else if(delta < 0.0f){
 				this.damageChange.texture = this.downTexture;
 			}
 			
-			tempFloat = equipedItem.GetDurationDelta(this.equipedGun.GetDuration());
-			if(Mathf.Abs(tempFloat) < 0.0001){
+			delta = shopItem.GetDurationDelta(this.equipedGun.GetDuration());
+			if(Mathf.Abs(delta) < 0.0001){
 				this.durationChange.texture = null;
 			}
-			else if(tempFloat > 0.0f){
+			else if(delta > 0.0f){
 				this.durationChange.texture = this.upTexture;
 			}
-			else if(tempFloat < 0.0f){
+			else if(delta < 0.0f){
 				this.durationChange.texture = this.downTexture;
 			}
 			
-			tempFloat = equipedItem.GetExtraDelta(this.equipedGun.extra);
-			if(Mathf.Abs(tempFloat) < 0.0001){
+			delta = shopItem.GetExtraDelta(this.equipedGun.extra);
+			if(Mathf.Abs(delta) < 0.0001){
 				this.extraChange.texture = null;
 			}
-			else if(tempFloat > 0.0f){
+			else if(delta > 0.0f){
 				this.extraChange.texture = this.upTexture;
 			}
-			else if(tempFloat < 0.0f){
+			else if(delta < 0.0f){
 				this.extraChange.texture = this.downTexture;
 			}
 			break;
 		case ShopItemType.Melee:
-			tempFloat = equipedItem.GetDamageDelta(this.equipedMelee.GetDamage());
-			if(Mathf.Abs(tempFloat) < 0.0001){
+			delta = shopItem.GetDamageDelta(this.equipedMelee.GetDamage());
+			if(Mathf.Abs(delta) < 0.0001){
 				this.damageChange.texture = null;
 			}
-			else if(tempFloat > 0.0f){
+			else if(delta > 0.0f){
 				this.damageChange.texture = this.upTexture;
 			}
-			else if(tempFloat < 0.0f){
+			else if(delta < 0.0f){
 				this.damageChange.texture = this.downTexture;
 			}
 			
-			tempFloat = equipedItem.GetDurationDelta(this.equipedMelee.GetDuration());
-			if(Mathf.Abs(tempFloat) < 0.0001){
+			delta = shopItem.GetDurationDelta(this.equipedMelee.GetDuration());
+			if(Mathf.Abs(delta) < 0.0001){
 				this.durationChange.texture = null;
 			}
-			else if(tempFloat > 0.0f){
+			else if(delta > 0.0f){
 				this.durationChange.texture = this.upTexture;
 			}
-			else if(tempFloat < 0.0f){
+			else if(delta < 0.0f){
 				this.durationChange.texture = this.downTexture;
 			}
 			
-			tempFloat = equipedItem.GetExtraDelta(this.equipedMelee.extra);
-			if(Mathf.Abs(tempFloat) < 0.0001){
+			delta = shopItem.GetExtraDelta(this.equipedMelee.extra);
+			if(Mathf.Abs(delta) < 0.0001){
 				this.extraChange.texture = null;
 			}
-			else if(tempFloat > 0.0f){
+			else if(delta > 0.0f){
 				this.extraChange.texture = this.upTexture;
 			}
-			else if(tempFloat < 0.0f){
+			else if(delta < 0.0f){
 				this.extraChange.texture = this.downTexture;
 			}
 			break;
