@@ -492,10 +492,10 @@ public class FinishController : ButtonControll {
 				numberSoundPlayed = true;
 			}
 			
-			float tempInt = money;
-			tempInt = Mathf.Lerp(tempInt,maxMoney,Mathf.Clamp01((Time.realtimeSinceStartup - startTime) * addMoneySpeed)); 
+			float tempMoney = money;
+			tempMoney = Mathf.Lerp(tempMoney,maxMoney,Mathf.Clamp01((Time.realtimeSinceStartup - startTime) * addMoneySpeed)); 
 			
-			money = (int)tempInt;
+			money = (int)tempMoney;
 			
 			if(maxMoney - money < bonusController.addMoney * 0.05f){
 				
