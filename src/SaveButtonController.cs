@@ -179,9 +179,9 @@ public class SaveButtonController : ButtonControll
         {
             jewel = 0;
         }
-        else if (jewel > 9999)
+        else if (jewel > GlobalManager.MAX_JEWEL)
         {
-            jewel = 9999;
+            jewel = GlobalManager.MAX_JEWEL;
         }
 
         this.jewelText.text = jewel.ToString();
