@@ -7,7 +7,7 @@ public class FingerScaleAnimate : MonoBehaviour {
 	float scaleSpeed = 2;
 
 	public void Init () {
-		transform.localScale -= new Vector3((float)guiTexture.pixelInset.width / (float)Screen.width, (float)guiTexture.pixelInset.height / (float)Screen.height, 0);
+		transform.localScale -= new Vector3(guiTexture.pixelInset.width / (float)Screen.width, guiTexture.pixelInset.height / (float)Screen.height, 0);
 	
 		enabled = false;
 		guiTexture.enabled = false;

@@ -25,7 +25,7 @@ public class FingerSlideAnimate : MonoBehaviour {
 	}
 	
 	public void Init () {
-		fingerTr.localScale -= new Vector3((float)finger.pixelInset.width / (float)Screen.width, (float)finger.pixelInset.height / (float)Screen.height, 0);
+		fingerTr.localScale -= new Vector3(finger.pixelInset.width / (float)Screen.width, finger.pixelInset.height / (float)Screen.height, 0);
 	
 		enabled = false;
 		finger.enabled = false;
