@@ -60,8 +60,8 @@ public class MoneyButtonController : ButtonControll
 	{
 		if (money < 0) {
 			money = 0;
-		} else if (money > 999999) {
-			money = 999999;
+		} else if (money > GlobalManager.MAX_MONEY) {
+			money = GlobalManager.MAX_MONEY;
 		}
 		moneyText.text = money.ToString ();
 	}
@@ -102,8 +102,8 @@ public class MoneyButtonController : ButtonControll
 	{
 		if (jewel < 0) {
 			jewel = 0;
-		} else if (jewel > 9999) {
-			jewel = 9999;
+		} else if (jewel > GlobalManager.MAX_JEWEL) {
+			jewel = GlobalManager.MAX_JEWEL;
 		}
 		jewelText.text = jewel.ToString ();
 	}
