@@ -214,10 +214,10 @@ public class PauseTutorialButtonController : ButtonControll
 				ResetDark (buttons [0]);
 			}
 			
-			if (tutorialSlider.curPage == 1 && canTouchSuccess == true) {
+			if (tutorialSlider.curPage == TutorialSlider.maxPage && canTouchSuccess == true) {
 				canTouchSuccess = false;
 				SetDark (buttons [1]);
-			}else if (tutorialSlider.curPage != 1 && canTouchSuccess == false) {
+			}else if (tutorialSlider.curPage != TutorialSlider.maxPage && canTouchSuccess == false) {
 				canTouchSuccess = true;
 				ResetDark (buttons [1]);
 			}

@@ -232,12 +232,12 @@ public class TutorialButtonController : ButtonControll
                 canTouchPrevious = true;
                 ResetDark(buttons[0]);
             }
-            if (tutorialSlider.curPage == 1 && canTouchSuccess)
+            if (tutorialSlider.curPage == TutorialSlider.maxPage && canTouchSuccess)
             {
                 canTouchSuccess = false;
                 SetDark(buttons[1]);
             }
-            else if (tutorialSlider.curPage != 1 && !canTouchSuccess)
+            else if (tutorialSlider.curPage != TutorialSlider.maxPage && !canTouchSuccess)
             {
                 canTouchSuccess = true;
                 ResetDark(buttons[1]);
