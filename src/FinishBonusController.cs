@@ -44,7 +44,7 @@ public class FinishBonusController : MonoBehaviour {
 		archiveAmount ++; 
 		addMoney += money; 
 		missionEvaluate[index].texture = evaluateTexture[1];
-		stageLevel |= (1 << (index & 31));
+		stageLevel |= (1 << index);
 	}
 	
 #region BonusControl
