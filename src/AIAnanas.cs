@@ -18,7 +18,7 @@ public class AIAnanas : AITemplate {
 
 //ダメージ処理
 		if(!hitted && normalizedTime>hitTimeBegin){
-			GameObject bullet=(GameObject)Spawner.Spawn(bulletPrefab,weaponSlot.position,weaponSlot.rotation);
+			GameObject bullet=Spawner.Spawn(bulletPrefab,weaponSlot.position,weaponSlot.rotation);
 			SimpleBullet simpleBullet=bullet.GetComponent<SimpleBullet>();
 
 			// The target distance is held between 2 and attackRange; with attackRange 8, a target

@@ -21,11 +21,11 @@ public class AIBanana : AITemplate {
 
 			lastShotTime=Time.time;
 
-			GameObject bullet=(GameObject)Spawner.Spawn(bulletPrefab,weaponSlotL.position,weaponSlotL.rotation);
+			GameObject bullet=Spawner.Spawn(bulletPrefab,weaponSlotL.position,weaponSlotL.rotation);
 			SimpleBullet simpleBullet=bullet.GetComponent<SimpleBullet>();
 			simpleBullet.Initial(force,damage,3.3f,bulletSpeed);
 
-			bullet=(GameObject)Spawner.Spawn(bulletPrefab,weaponSlotR.position,weaponSlotR.rotation);
+			bullet=Spawner.Spawn(bulletPrefab,weaponSlotR.position,weaponSlotR.rotation);
 			simpleBullet=bullet.GetComponent<SimpleBullet>();
 			simpleBullet.Initial(force,damage,3.3f,bulletSpeed);
 		}

@@ -24,7 +24,7 @@ public class AIBroccoli : AITemplate {
 			for(int i=0;i<6;i++){
 				weaponSlot.RotateAround(shotCenter.position,Vector3.up,shotRange);
 
-				GameObject bullet=(GameObject)Spawner.Spawn(bulletPrefab,weaponSlot.position,weaponSlot.rotation);
+				GameObject bullet=Spawner.Spawn(bulletPrefab,weaponSlot.position,weaponSlot.rotation);
 				SimpleBullet simpleBullet=bullet.GetComponent<SimpleBullet>();
 				simpleBullet.Initial(force,damage,3.5f,bulletSpeed);
 				simpleBullet.SetLowHeight();

@@ -804,14 +804,14 @@ public abstract class AITemplate : MonoBehaviour
 		if (GlobalManager.useEffects) {
 			GameObject newHit;
 			if (attackedByGun) {
-				newHit = (GameObject)Spawner.Spawn(
+				newHit = Spawner.Spawn(
 					GameController.GetInstance().gunHitPrefab, 
 					aiTransform.position + Vector3.up*height*Random.Range(0.3f, 0.7f) + Vector3.right*Random.Range(-0.4f, 0.4f), 
 					Quaternion.identity
 					);
 			}
 			else {
-				newHit = (GameObject)Spawner.Spawn(
+				newHit = Spawner.Spawn(
 					GameController.GetInstance().meleeHitPrefab, 
 					aiTransform.position + Vector3.up*height*Random.Range(0.3f, 0.7f) + Vector3.right*Random.Range(-0.4f, 0.4f), 
 					Quaternion.identity
