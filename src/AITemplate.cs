@@ -313,13 +313,13 @@ public abstract class AITemplate : MonoBehaviour
 			StopAttackEffect();
 		}
 		
-		float priorityDistanceSqrt = (player.position - aiTransform.position).sqrMagnitude;
+		float playerDistanceSqr = (player.position - aiTransform.position).sqrMagnitude;
 		
-		if (!priority || (attackObject != player && priorityDistanceSqrt < playerRange*playerRange)) {
+		if (!priority || (attackObject != player && playerDistanceSqr < playerRange*playerRange)) {
 			attackObject = player;
 			targetHealth = player.GetComponent<Health>();
 		}
-		else if (attackObject != priority && priorityDistanceSqrt > playerRange*playerRange) {
+		else if (attackObject != priority && playerDistanceSqr > playerRange*playerRange) {
 			attackObject = priority;
 			targetHealth = priority.GetComponent<Health>();
 		}
@@ -349,7 +349,7 @@ public abstract class AITemplate : MonoBehaviour
 						
 						lookDirection = Quaternion.LookRotation(pathPoints.points[pathDestinationIndex] - aiTransform.position);
 					}
-					if ((Time.time - pathStartTime > 8.0f) || (Time.time - pathStartTime > 4.0f && priorityDistanceSqrt < 15.0f*15.0f)) {
+					if ((Time.time - pathStartTime > 8.0f) || (Time.time - pathStartTime > 4.0f && playerDistanceSqr < 15.0f*15.0f)) {
 						isPathFinding = false;
 						if (pathPoints != null && !pathPoints.recycled) {
 							PathListPool.Recycle(pathPoints);
@@ -697,8 +697,8 @@ public abstract class AITemplate : MonoBehaviour
 			Vector3 attackDistance = attackObject.position - aiTransform.position;
 			attackDistance.y = 0.0f;
 			float attackDistanceSquare = attackDistance.sqrMagnitude - attackObject.collider.bounds.extents.z;
-			float oldDistanceSquare = Vector3.Dot(aiTransform.forward, attackDistance);
-			if (oldDistanceSquare > 0 && attackDistanceSquare < attackRange*attackRange && oldDistanceSquare*oldDistanceSquare > 0.5f*attackDistanceSquare) {
+			float forwardDistance = Vector3.Dot(aiTransform.forward, attackDistance);
+			if (forwardDistance > 0 && attackDistanceSquare < attackRange*attackRange && forwardDistance*forwardDistance > 0.5f*attackDistanceSquare) {
 				if (attackObject.rigidbody) {
 					Vector3 newForce = attackDistance.normalized*force;
 					attackObject.rigidbody.AddForceAtPosition(newForce, attackObject.position, ForceMode.Impulse);
