@@ -488,21 +488,21 @@ public class PlayerController : MonoBehaviour {
 					lastAimTime = Time.time;
 					Collider[] enemys = Physics.OverlapSphere(transform.position, 20.0f, enemyLayer);
 					attackableEnemys.Clear();				
-					float ct = 10000f;
-					int cti = -1;	
+					float closestDistance = 10000f;
+					int closestIndex = -1;	
 					for(int i=0;i<enemys.Length;i++){
 						attackableEnemys.Add(enemys[i].transform);
 						if(enemys[i].CompareTag(obstacleTag)==true){
 							continue;
 						}
 						float distance = (enemys[i].transform.position-transform.position).sqrMagnitude-(enemys[i].bounds.extents.z*enemys[i].bounds.extents.z)*0.5f;
-						if(ct>distance){
-							ct=distance;
-							cti=i;
+						if(closestDistance>distance){
+							closestDistance=distance;
+							closestIndex=i;
 						}
 					}
-					if(cti!=-1 && attackableEnemys[cti]!=null){
-						attackingEnemy=attackableEnemys[cti];
+					if(closestIndex!=-1 && attackableEnemys[closestIndex]!=null){
+						attackingEnemy=attackableEnemys[closestIndex];
 						attackingEnemyHealth = attackingEnemy.GetComponent<Health>();
 					}else{
 						attackingEnemy=null;
@@ -573,21 +573,21 @@ public class PlayerController : MonoBehaviour {
 					lastAimTime = Time.time;
 					Collider[] enemys = Physics.OverlapSphere(transform.position, melee.length*1.5f, enemyLayer);
 					attackableEnemys.Clear();				
-					float ct = 10000f;
-					int cti = -1;	
+					float closestDistance = 10000f;
+					int closestIndex = -1;	
 					for(int i=0;i<enemys.Length;i++){
 						attackableEnemys.Add(enemys[i].transform);
 						if(enemys[i].CompareTag(obstacleTag)==true){
 							continue;
 						}
 						float distance = (enemys[i].transform.position-transform.position).sqrMagnitude-(enemys[i].bounds.extents.z*enemys[i].bounds.extents.z)*0.5f;
-						if(ct>distance){
-							ct=distance;
-							cti=i;
+						if(closestDistance>distance){
+							closestDistance=distance;
+							closestIndex=i;
 						}
 					}
-					if(cti!=-1 && attackableEnemys[cti]!=null){
-						attackingEnemy=attackableEnemys[cti];
+					if(closestIndex!=-1 && attackableEnemys[closestIndex]!=null){
+						attackingEnemy=attackableEnemys[closestIndex];
 					}else{
 						attackingEnemy=null;
 					}
@@ -624,22 +624,22 @@ public class PlayerController : MonoBehaviour {
 					
 					Collider[] enemys = Physics.OverlapSphere(transform.position, melee.length*1.5f, enemyLayer);
 					attackableEnemys.Clear();				
-					float ct = 10000f;
-					int cti = -1;
+					float closestDistance = 10000f;
+					int closestIndex = -1;
 					for(int i=0;i<enemys.Length;i++){
 						attackableEnemys.Add(enemys[i].transform);
 						if(enemys[i].CompareTag(obstacleTag)==true){
 							continue;
 						}
 						float distance = (enemys[i].transform.position-transform.position).sqrMagnitude-(enemys[i].bounds.extents.z*enemys[i].bounds.extents.z)*0.5f;
-						if(ct>distance){
-							ct=distance;
-							cti=i;
+						if(closestDistance>distance){
+							closestDistance=distance;
+							closestIndex=i;
 						}
 					}
 					Vector3 direction = Vector3.zero;
-					if(cti!=-1 && attackableEnemys[cti]!=null){
-						attackingEnemy=attackableEnemys[cti];
+					if(closestIndex!=-1 && attackableEnemys[closestIndex]!=null){
+						attackingEnemy=attackableEnemys[closestIndex];
 						if(melee.type == MeleeType.Princk){
 							direction=attackingEnemy.position-princkBasePosition.position;
 						}else{
